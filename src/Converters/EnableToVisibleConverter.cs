@@ -1,0 +1,24 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+
+namespace Converters
+{
+    /// <summary>
+    /// 值为true转换为可见,否则隐藏
+    /// </summary>
+    public class EnableToVisibleConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            bool enableFalg = false;
+            // Any value whose string form parses as a boolean is accepted, so both true and "True"
+            // show the element; null, non-boolean values and false all collapse it.
+            return value != null && bool.TryParse(value.ToString(), out enableFalg) ? enableFalg ? Visibility.Visible : Visibility.Collapsed : Visibility.Collapsed;
+        }
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
