@@ -1,0 +1,97 @@
+// Stand-in for Caliburn.Micro 1.x (not served): the bootstrapper. Declared as an Application resource, it
+// hooks Application.Startup; on startup it records the UI dispatcher, fills AssemblySource, calls
+// Configure, points IoC at GetInstance/GetAllInstances/BuildUp, and shows the root model through the
+// IWindowManager.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+
+namespace Caliburn.Micro
+{
+    public class Bootstrapper
+    {
+        public Bootstrapper()
+        {
+            if (Application.Current == null || DesignerProperties.GetIsInDesignMode(new DependencyObject()))
+            {
+                return;
+            }
+            Application = Application.Current;
+            Application.Startup += OnStartup;
+        }
+
+        protected Application Application { get; set; }
+
+        /// <summary>
+        /// Sets up the runtime: UI dispatcher, assemblies, container, IoC.
+        /// </summary>
+        protected virtual void StartRuntime()
+        {
+            Execute.InitializeWithDispatcher();
+            foreach (var assembly in SelectAssemblies())
+            {
+                if (!AssemblySource.Instance.Contains(assembly))
+                {
+                    AssemblySource.Instance.Add(assembly);
+                }
+            }
+
+            Configure();
+            IoC.GetInstance = GetInstance;
+            IoC.GetAllInstances = GetAllInstances;
+            IoC.BuildUp = BuildUp;
+        }
+
+        /// <summary>
+        /// The assemblies of the program: the application's own.
+        /// </summary>
+        protected virtual IEnumerable<Assembly> SelectAssemblies()
+        {
+            var entry = Application != null ? Application.GetType().Assembly : Assembly.GetEntryAssembly();
+            return entry != null ? new[] { entry } : new Assembly[0];
+        }
+
+        protected virtual void Configure()
+        {
+        }
+
+        protected virtual object GetInstance(Type service, string key)
+        {
+            return Activator.CreateInstance(service);
+        }
+
+        protected virtual IEnumerable<object> GetAllInstances(Type service)
+        {
+            return new[] { Activator.CreateInstance(service) };
+        }
+
+        protected virtual void BuildUp(object instance)
+        {
+        }
+
+        protected virtual void OnStartup(object sender, StartupEventArgs e)
+        {
+            StartRuntime();
+            DisplayRootView();
+        }
+
+        /// <summary>
+        /// Shows the root view (in Bootstrapper&lt;TRootModel&gt;).
+        /// </summary>
+        protected virtual void DisplayRootView()
+        {
+        }
+    }
+
+    public class Bootstrapper<TRootModel> : Bootstrapper
+    {
+        protected override void DisplayRootView()
+        {
+            var root = IoC.Get<TRootModel>();
+            IoC.Get<IWindowManager>().ShowWindow(root);
+        }
+    }
+}
