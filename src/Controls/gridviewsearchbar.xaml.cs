@@ -34,7 +34,7 @@ namespace Controls
             {
                 if (_customFilterDescriptor == null)
                 {
-                    _customFilterDescriptor = new GridSearchBar.CustomFilterDescriptor((GridViewDataControl.Columns.OfType<GridViewColumn>()));
+                    _customFilterDescriptor = new GridSearchBar.CustomFilterDescriptor((GridViewDataControl.Columns.OfType<Telerik.Windows.Controls.GridViewColumn>()));
                 }
                 return _customFilterDescriptor;
             }

@@ -1,0 +1,339 @@
+// Stand-in for Telerik UI for WPF (not served): Telerik.Windows.Controls.GridView.GridViewDataControl (the
+// grid behind RadGridView), a WPF ListView whose view has a column for each visible grid column. It shows
+// only the items its FilterDescriptors accept, sorted and grouped by its Sort/GroupDescriptors; a click on
+// a column header sorts by that column.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using Expression = System.Linq.Expressions.Expression;
+using Telerik.Windows.Data;
+
+namespace Telerik.Windows.Controls.GridView
+{
+    public enum GridViewSelectionUnit
+    {
+        FullRow,
+        Cell,
+        Mixed
+    }
+
+    public class GridViewDataControl : ListView
+    {
+        public static readonly DependencyProperty ShowGroupPanelProperty =
+            DependencyProperty.Register("ShowGroupPanel", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(true));
+
+        public static readonly DependencyProperty IsReadOnlyProperty =
+            DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(false));
+
+        public static readonly DependencyProperty CanUserFreezeColumnsProperty =
+            DependencyProperty.Register("CanUserFreezeColumns", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(true));
+
+        public static readonly DependencyProperty CanUserResizeColumnsProperty =
+            DependencyProperty.Register("CanUserResizeColumns", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(true));
+
+        public static readonly DependencyProperty RowIndicatorVisibilityProperty =
+            DependencyProperty.Register("RowIndicatorVisibility", typeof(Visibility), typeof(GridViewDataControl), new PropertyMetadata(Visibility.Visible));
+
+        public static readonly DependencyProperty AutoGenerateColumnsProperty =
+            DependencyProperty.Register("AutoGenerateColumns", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(true));
+
+        public static readonly DependencyProperty SelectionUnitProperty =
+            DependencyProperty.Register("SelectionUnit", typeof(GridViewSelectionUnit), typeof(GridViewDataControl), new PropertyMetadata(GridViewSelectionUnit.FullRow));
+
+        public static readonly DependencyProperty RowStyleProperty =
+            DependencyProperty.Register("RowStyle", typeof(Style), typeof(GridViewDataControl), new PropertyMetadata(null, onRowStyleChanged));
+
+        private readonly GridViewColumnCollection _columns;
+        private readonly FilterDescriptorCollection _filterDescriptors = new FilterDescriptorCollection();
+        private readonly SortDescriptorCollection _sortDescriptors = new SortDescriptorCollection();
+        private readonly GroupDescriptorCollection _groupDescriptors = new GroupDescriptorCollection();
+        private readonly Dictionary<Type, Func<object, bool>> _filters = new Dictionary<Type, Func<object, bool>>();
+        private readonly System.Windows.Controls.GridView _view = new System.Windows.Controls.GridView();
+
+        public GridViewDataControl()
+        {
+            _columns = new GridViewColumnCollection(this);
+            _columns.CollectionChanged += (s, e) => rebuildView();
+            _filterDescriptors.CollectionChanged += (s, e) => applyFilter();
+            _filterDescriptors.ItemChanged += (s, e) => applyFilter();
+            _sortDescriptors.CollectionChanged += (s, e) => applySort();
+            _groupDescriptors.CollectionChanged += (s, e) => applyGroups();
+            View = _view;
+            AddHandler(GridViewColumnHeader.ClickEvent, new RoutedEventHandler(onColumnHeaderClick));
+        }
+
+        public GridViewColumnCollection Columns
+        {
+            get { return _columns; }
+        }
+
+        public FilterDescriptorCollection FilterDescriptors
+        {
+            get { return _filterDescriptors; }
+        }
+
+        public SortDescriptorCollection SortDescriptors
+        {
+            get { return _sortDescriptors; }
+        }
+
+        public GroupDescriptorCollection GroupDescriptors
+        {
+            get { return _groupDescriptors; }
+        }
+
+        public bool IsGrouping
+        {
+            get { return _groupDescriptors.Count > 0; }
+        }
+
+        public bool ShowGroupPanel
+        {
+            get { return (bool)GetValue(ShowGroupPanelProperty); }
+            set { SetValue(ShowGroupPanelProperty, value); }
+        }
+
+        public bool IsReadOnly
+        {
+            get { return (bool)GetValue(IsReadOnlyProperty); }
+            set { SetValue(IsReadOnlyProperty, value); }
+        }
+
+        public bool CanUserFreezeColumns
+        {
+            get { return (bool)GetValue(CanUserFreezeColumnsProperty); }
+            set { SetValue(CanUserFreezeColumnsProperty, value); }
+        }
+
+        public bool CanUserResizeColumns
+        {
+            get { return (bool)GetValue(CanUserResizeColumnsProperty); }
+            set { SetValue(CanUserResizeColumnsProperty, value); }
+        }
+
+        public Visibility RowIndicatorVisibility
+        {
+            get { return (Visibility)GetValue(RowIndicatorVisibilityProperty); }
+            set { SetValue(RowIndicatorVisibilityProperty, value); }
+        }
+
+        public bool AutoGenerateColumns
+        {
+            get { return (bool)GetValue(AutoGenerateColumnsProperty); }
+            set { SetValue(AutoGenerateColumnsProperty, value); }
+        }
+
+        public GridViewSelectionUnit SelectionUnit
+        {
+            get { return (GridViewSelectionUnit)GetValue(SelectionUnitProperty); }
+            set { SetValue(SelectionUnitProperty, value); }
+        }
+
+        /// <summary>The style of the rows (GridViewRow).</summary>
+        public Style RowStyle
+        {
+            get { return (Style)GetValue(RowStyleProperty); }
+            set { SetValue(RowStyleProperty, value); }
+        }
+
+        /// <summary>Scrolls the item at the index (of the items shown) into view; an index outside them does nothing.</summary>
+        public void BringIndexIntoView(int index)
+        {
+            if (index >= 0 && index < Items.Count)
+            {
+                ScrollIntoView(Items[index]);
+            }
+        }
+
+        /// <summary>Filters, sorts and groups the items again (after their values changed).</summary>
+        public void Rebind()
+        {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new Action(Rebind));
+                return;
+            }
+            Items.Refresh();
+        }
+
+        /// <summary>
+        /// The distinct values the column shows over the items (only those that pass the filters
+        /// when filter is true), in ascending order where they compare.
+        /// </summary>
+        public IEnumerable GetDistinctValues(GridViewColumn column, bool filter)
+        {
+            var bound = column as GridViewBoundColumnBase;
+            if (bound == null)
+            {
+                return new object[0];
+            }
+            IEnumerable source = filter ? (IEnumerable)Items : (ItemsSource ?? Items.SourceCollection);
+            var values = source.Cast<object>().Select(bound.GetValueForItem).Distinct().ToList();
+            var types = values.Where(v => v != null).Select(v => v.GetType()).Distinct().ToList();
+            if (types.Count == 1 && typeof(IComparable).IsAssignableFrom(types[0]))
+            {
+                values = values.OrderBy(v => v, Comparer<object>.Default).ToList();
+            }
+            return values;
+        }
+
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new GridViewRow();
+        }
+
+        protected override bool IsItemItsOwnContainerOverride(object item)
+        {
+            return item is GridViewRow;
+        }
+
+        protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
+        {
+            base.OnItemsSourceChanged(oldValue, newValue);
+            // The new items get the grid's descriptors (a grid with none leaves the view as it is).
+            if (_filterDescriptors.Count > 0)
+            {
+                applyFilter();
+            }
+            if (_sortDescriptors.Count > 0)
+            {
+                applySort();
+            }
+            if (_groupDescriptors.Count > 0)
+            {
+                applyGroups();
+            }
+        }
+
+        /// <summary>Called when a column changes what or where it shows.</summary>
+        internal void OnColumnChanged(GridViewColumn column)
+        {
+            rebuildView();
+        }
+
+        private void rebuildView()
+        {
+            _view.Columns.Clear();
+            foreach (var column in _columns.InDisplayOrder.Where(c => c.IsVisible))
+            {
+                _view.Columns.Add(column.CreateViewColumn());
+            }
+        }
+
+        /// <summary>Items pass when every filter descriptor's expression is true for them.</summary>
+        private void applyFilter()
+        {
+            _filters.Clear();
+            if (_filterDescriptors.Count == 0)
+            {
+                if (Items.Filter != null)
+                {
+                    Items.Filter = null;
+                }
+            }
+            else
+            {
+                Items.Filter = passes;
+            }
+        }
+
+        private bool passes(object item)
+        {
+            if (item == null)
+            {
+                return true;
+            }
+            Type type = item.GetType();
+            Func<object, bool> filter;
+            if (!_filters.TryGetValue(type, out filter))
+            {
+                filter = compileFilter(type);
+                _filters.Add(type, filter);
+            }
+            return filter(item);
+        }
+
+        private Func<object, bool> compileFilter(Type type)
+        {
+            ParameterExpression parameter = Expression.Parameter(type, "item");
+            Expression body = null;
+            foreach (var descriptor in _filterDescriptors)
+            {
+                Expression expression = descriptor.CreateFilterExpression(parameter);
+                body = body == null ? expression : Expression.AndAlso(body, expression);
+            }
+            ParameterExpression instance = Expression.Parameter(typeof(object), "instance");
+            var lambda = Expression.Lambda<Func<object, bool>>(
+                Expression.Invoke(Expression.Lambda(body, parameter), Expression.Convert(instance, type)), instance);
+            return lambda.Compile();
+        }
+
+        private void applySort()
+        {
+            using (Items.DeferRefresh())
+            {
+                Items.SortDescriptions.Clear();
+                foreach (var descriptor in _sortDescriptors.Where(d => !string.IsNullOrEmpty(d.Member)))
+                {
+                    Items.SortDescriptions.Add(new SortDescription(descriptor.Member, descriptor.SortDirection));
+                }
+            }
+        }
+
+        private void applyGroups()
+        {
+            Items.GroupDescriptions.Clear();
+            foreach (var descriptor in _groupDescriptors.Where(d => !string.IsNullOrEmpty(d.Member)))
+            {
+                Items.GroupDescriptions.Add(new PropertyGroupDescription(descriptor.Member));
+            }
+            if (GroupStyle.Count == 0 && _groupDescriptors.Count > 0)
+            {
+                GroupStyle.Add(System.Windows.Controls.GroupStyle.Default);
+            }
+        }
+
+        /// <summary>A header click sorts by its column: ascending, then descending, then not at all.</summary>
+        private void onColumnHeaderClick(object sender, RoutedEventArgs e)
+        {
+            var header = e.OriginalSource as GridViewColumnHeader;
+            if (header == null || header.Column == null)
+            {
+                return;
+            }
+            int index = _view.Columns.IndexOf(header.Column);
+            var column = _columns.InDisplayOrder.Where(c => c.IsVisible).ElementAtOrDefault(index) as GridViewBoundColumnBase;
+            if (column == null)
+            {
+                return;
+            }
+            var current = _sortDescriptors.OfType<ColumnSortDescriptor>().FirstOrDefault(d => d.Column == column);
+            _sortDescriptors.Clear();
+            if (current == null)
+            {
+                _sortDescriptors.Add(new ColumnSortDescriptor { Column = column, SortDirection = ListSortDirection.Ascending });
+            }
+            else if (current.SortDirection == ListSortDirection.Ascending)
+            {
+                _sortDescriptors.Add(new ColumnSortDescriptor { Column = column, SortDirection = ListSortDirection.Descending });
+            }
+        }
+
+        private static void onRowStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((GridViewDataControl)d).ItemContainerStyle = (Style)e.NewValue;
+        }
+    }
+
+    /// <summary>The row that shows one item of a grid.</summary>
+    public class GridViewRow : ListViewItem
+    {
+    }
+}
