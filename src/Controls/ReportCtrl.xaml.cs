@@ -1,8 +1,6 @@
 using Caliburn.Micro;
 using AlreTraCommon;
 using AlreTraUI;
-using AlreTraUI.Common;
-using AlreTraUI.ViewModels.Common;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;

@@ -74,7 +74,7 @@ namespace Controls
 			{
 				return true;
 			}
-			else if (item.VehicleOwner.Phone.ToLower().Contains(searchText.Trim().ToLower()))
+			else if (item.VehicleOwner.PhoneNumber.ToLower().Contains(searchText.Trim().ToLower()))
 			{
 				return true;
 			}

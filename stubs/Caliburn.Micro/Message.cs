@@ -3,7 +3,7 @@
 //   "[Event E] = [Action M(a, b)]"        event E runs method M with arguments
 //   "[Event E] = [Action P = DataContext]" event E sets property P of the target to the element's DataContext
 // several joined by ';'. Arguments: $source, $eventArgs, $dataContext, $this, an element's name (that
-// element), or a literal ('text', numbers, true...) converted to the parameter's type.
+// element) or name.Property (a property path read from it), or a literal ('text', numbers, true...) converted to the parameter's type.
 // The target is the nearest DataContext up the tree (logical or visual parents, an item container's
 // ItemsControl, a ContextMenu's PlacementTarget) that has the method or property. A method M whose target
 // has a CanM property runs, and its element is enabled, only while CanM is true.
@@ -375,6 +375,18 @@ namespace Caliburn.Micro
                 return text.Substring(1, text.Length - 2);
             }
             var named = FindNamed(text);
+            if (named == null && text.IndexOf('.') > 0)
+            {
+                // "element.Property.Property": a property path read from the named element.
+                var steps = text.Split('.');
+                object value = FindNamed(steps[0]);
+                for (var i = 1; value != null && i < steps.Length; i++)
+                {
+                    var property = value.GetType().GetProperty(steps[i], BindingFlags.Public | BindingFlags.Instance);
+                    value = property == null ? null : property.GetValue(value, null);
+                }
+                named = value;
+            }
             return named ?? (object)text;
         }
 

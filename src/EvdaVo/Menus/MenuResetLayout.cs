@@ -4,8 +4,6 @@ using System.Linq;
 using Caliburn.Micro;
 using EvdaVo.Resources.Localization;
 using AlreTraUI;
-using AlreTraUI.Menus;
-using Microsoft.Threading.Tasks;
 
 namespace EvdaVo.Menus
 {

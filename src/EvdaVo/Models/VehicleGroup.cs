@@ -132,7 +132,7 @@ namespace EvdaVo.Models
         {
             if (IsCustomized)
             {
-                if (message.ChangeType == ChangeType.Deleted)
+                if (message.ChangeType == ChangeType.Delete)
                 {
                     Result result = await VehicleGroupManager.Instance.RemoveVehicleFromGroup(this.GroupId, message.VehicleIdList);
                     if (result.IsSuccessed)

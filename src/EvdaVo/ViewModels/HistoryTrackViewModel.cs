@@ -8,15 +8,10 @@ using EvdaVo.Models;
 using System.Windows.Threading;
 using AlreTraServiceSystem.DomainModel;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Documents;
 using Telerik.Windows.Documents.Spreadsheet.Model;
 using Telerik.Windows.Documents.Spreadsheet.FormatProviders.OpenXml.Xlsx;
-using Telerik.Windows.Documents.Spreadsheet.Theming;
-using Telerik.Windows.Documents.Spreadsheet.FormatProviders.Csv;
 using Telerik.Windows.Controls.Map;
-using Telerik.Windows.Controls.Navigation;
 using System.Collections.ObjectModel;
-using Telerik.Windows.Documents.Spreadsheet.FormatProviders.Pdf;
 using Telerik.Windows.Documents.Spreadsheet.FormatProviders;
 using AlreTraCommon;
 

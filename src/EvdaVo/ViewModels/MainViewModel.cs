@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using Caliburn.Micro;
 using EvdaVo.Models;
-using EvdaVo.Utils;
 using AlreTraUI;
 
 namespace EvdaVo.ViewModels

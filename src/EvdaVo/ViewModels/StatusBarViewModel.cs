@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using ClientServer;
 using EvdaVo.Models;
 using AlreTraCommon;
-using AlreTraCommon.ServerInfo;
 using AlreTraServiceSystem.DomainModel;
 using AlreTraServiceSystem.DomainModel.Messages;
 using System;
@@ -124,7 +123,7 @@ namespace EvdaVo.ViewModels
 
                 if (removeVehicleIdList.Count > 0)
                 {
-                    IoC.Get<IEventAggregator>().Publish(new VehiclesChangedMessage(removeVehicleIdList, ChangeType.Remove));
+                    IoC.Get<IEventAggregator>().Publish(new VehiclesChangedMessage(removeVehicleIdList, ChangeType.Delete));
                 }
             }
         }

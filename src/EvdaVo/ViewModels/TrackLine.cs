@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using EvdaVo.Utils;
 using AlreTraServiceSystem.DomainModel;
 using System;
 using System.Windows;

@@ -6,7 +6,6 @@ using Caliburn.Micro;
 using Telerik.Windows.Controls;
 using EvdaVo.Views;
 using AlreTraCommon;
-using EvdaVo.Controls;
 using Telerik.Windows.Controls.GridView;
 
 namespace EvdaVo.ViewModels

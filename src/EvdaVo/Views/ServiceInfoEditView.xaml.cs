@@ -4,18 +4,12 @@ using Caliburn.Micro;
 using Telerik.Windows.Controls;
 using AlreTraCommon;
 using AlreTraServiceSystem.DomainModel;
-using AlreTraServiceSystem.DomainModel.Abstract;
 using AlreTraUI;
 using AlreTraUtils;
 using Telerik.Windows.Controls.GridView;
-using AlreTraServiceSystem.DomainModel.File;
 using Telerik.Windows.Data;
-using EvdaVo.Components;
-using EvdaVo.Service;
-using EvdaVo.Utils;
 using System.Windows;
 using System.Windows.Controls;
-using AlreTraServiceSystem.AccessSDK;
 
 namespace EvdaVo.Views
 {
