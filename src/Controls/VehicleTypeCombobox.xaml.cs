@@ -32,12 +32,13 @@ namespace Controls
 		}
 		/// <summary>
 		/// Pushes the type's brand, series and model into the three lists; setting the brand starts
-		/// the cascade below.
+		/// the cascade below. An id with no type (0 while no vehicle is selected) changes nothing.
 		/// </summary>
 		private static void onPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var c = d as VehicleTypeCombobox;
 			var vehicleType = VehicleTypeManager.Instance.GetVehicleType((int)e.NewValue);
+			if (vehicleType == null) return;
 			c.brand.SelectedItem =  vehicleType.Brand;
         	c.serial.SelectedItem = vehicleType.Serial;
 			c.model.SelectedItem = vehicleType.Model;
