@@ -5,8 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
-using System.Reflection;
 using System.Windows;
 
 namespace Caliburn.Micro
@@ -23,35 +21,24 @@ namespace Caliburn.Micro
             Application.Startup += OnStartup;
         }
 
-        protected Application Application { get; set; }
+        private Application Application { get; set; }
 
         /// <summary>
         /// Sets up the runtime: UI dispatcher, assemblies, container, IoC.
         /// </summary>
-        protected virtual void StartRuntime()
+        private void StartRuntime()
         {
             Execute.InitializeWithDispatcher();
-            foreach (var assembly in SelectAssemblies())
+            var assembly = Application.GetType().Assembly;
+            if (!AssemblySource.Instance.Contains(assembly))
             {
-                if (!AssemblySource.Instance.Contains(assembly))
-                {
-                    AssemblySource.Instance.Add(assembly);
-                }
+                AssemblySource.Instance.Add(assembly);
             }
 
             Configure();
             IoC.GetInstance = GetInstance;
             IoC.GetAllInstances = GetAllInstances;
             IoC.BuildUp = BuildUp;
-        }
-
-        /// <summary>
-        /// The assemblies of the program: the application's own.
-        /// </summary>
-        protected virtual IEnumerable<Assembly> SelectAssemblies()
-        {
-            var entry = Application != null ? Application.GetType().Assembly : Assembly.GetEntryAssembly();
-            return entry != null ? new[] { entry } : new Assembly[0];
         }
 
         protected virtual void Configure()
@@ -72,7 +59,7 @@ namespace Caliburn.Micro
         {
         }
 
-        protected virtual void OnStartup(object sender, StartupEventArgs e)
+        private void OnStartup(object sender, StartupEventArgs e)
         {
             StartRuntime();
             DisplayRootView();

@@ -9,14 +9,7 @@ using System.Runtime.ExceptionServices;
 
 namespace Caliburn.Micro
 {
-    /// <summary>
-    /// Marker for a subscriber.
-    /// </summary>
-    public interface IHandle
-    {
-    }
-
-    public interface IHandle<TMessage> : IHandle
+    public interface IHandle<TMessage>
     {
         void Handle(TMessage message);
     }
@@ -28,23 +21,11 @@ namespace Caliburn.Micro
         void Unsubscribe(object instance);
 
         void Publish(object message);
-
-        void Publish(object message, Action<System.Action> marshal);
     }
 
     public class EventAggregator : IEventAggregator
     {
         private readonly List<Handler> _handlers = new List<Handler>();
-
-        /// <summary>
-        /// How a publication is brought to the UI thread (Execute.OnUIThread by default).
-        /// </summary>
-        public Action<System.Action> PublicationThreadMarshaller { get; set; }
-
-        public EventAggregator()
-        {
-            PublicationThreadMarshaller = action => Execute.OnUIThread(action);
-        }
 
         public virtual void Subscribe(object instance)
         {
@@ -72,11 +53,6 @@ namespace Caliburn.Micro
 
         public virtual void Publish(object message)
         {
-            Publish(message, PublicationThreadMarshaller);
-        }
-
-        public virtual void Publish(object message, Action<System.Action> marshal)
-        {
             if (message == null)
             {
                 throw new ArgumentNullException("message");
@@ -86,7 +62,7 @@ namespace Caliburn.Micro
             {
                 toNotify = _handlers.ToArray();
             }
-            marshal(() =>
+            Execute.OnUIThread(() =>
             {
                 var messageType = message.GetType();
                 var dead = toNotify.Where(h => !h.Handle(messageType, message)).ToList();

@@ -17,14 +17,6 @@ namespace Caliburn.Micro
             _dispatcher = Dispatcher.CurrentDispatcher;
         }
 
-        /// <summary>
-        /// Forgets the UI dispatcher: actions run inline again.
-        /// </summary>
-        public static void ResetWithoutDispatcher()
-        {
-            _dispatcher = null;
-        }
-
         // Only overloads that Mono's WindowsBase also has are called (tests run there).
 
         /// <summary>
@@ -41,22 +33,6 @@ namespace Caliburn.Micro
             else
             {
                 dispatcher.Invoke(DispatcherPriority.Normal, action);
-            }
-        }
-
-        /// <summary>
-        /// Queues the action on the UI thread without waiting; inline when no UI thread is known.
-        /// </summary>
-        public static void BeginOnUIThread(this Action action)
-        {
-            var dispatcher = _dispatcher;
-            if (dispatcher == null)
-            {
-                action();
-            }
-            else
-            {
-                dispatcher.BeginInvoke(DispatcherPriority.Normal, action);
             }
         }
     }

@@ -2,7 +2,6 @@
 // bootstrapper sets.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Caliburn.Micro
 {
@@ -26,11 +25,6 @@ namespace Caliburn.Micro
         public static T Get<T>(string key = null)
         {
             return (T)GetInstance(typeof(T), key);
-        }
-
-        public static IEnumerable<T> GetAll<T>()
-        {
-            return GetAllInstances(typeof(T)).Cast<T>();
         }
     }
 }

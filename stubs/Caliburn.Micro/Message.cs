@@ -1,9 +1,9 @@
 // Stand-in for Caliburn.Micro 1.x (not served): the Message.Attach attached property. Forms understood:
-//   "M"                                   the element's default event runs method M
+//   "M"                                   Click (of a button or menu item) runs method M
 //   "[Event E] = [Action M(a, b)]"        event E runs method M with arguments
 //   "[Event E] = [Action P = DataContext]" event E sets property P of the target to the element's DataContext
-// several joined by ';'. Arguments: $source, $eventArgs, $dataContext, $this, an element's name (that
-// element) or name.Property (a property path read from it), or a literal ('text', numbers, true...) converted to the parameter's type.
+// several joined by ';'. Arguments: $source, $eventArgs, an element's name (that element) or
+// name.Property (a property path read from it).
 // The target is the nearest DataContext up the tree (logical or visual parents, an item container's
 // ItemsControl, a ContextMenu's PlacementTarget) that has the method or property. A method M whose target
 // has a CanM property runs, and its element is enabled, only while CanM is true.
@@ -19,7 +19,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 
 namespace Caliburn.Micro
@@ -89,7 +88,7 @@ namespace Caliburn.Micro
                 }
                 else
                 {
-                    eventName = DefaultEventOf(element);
+                    eventName = "Click";
                     actionText = trimmed;
                 }
                 triggers.Add(new ActionTrigger(element, eventName, ActionMessage.Parse(actionText)));
@@ -98,52 +97,16 @@ namespace Caliburn.Micro
         }
 
         /// <summary>
-        /// The event the short form listens to.
-        /// </summary>
-        private static string DefaultEventOf(FrameworkElement element)
-        {
-            if (element is ButtonBase || element is MenuItem)
-            {
-                return "Click";
-            }
-            if (element is Selector)
-            {
-                return "SelectionChanged";
-            }
-            if (element is TextBox)
-            {
-                return "TextChanged";
-            }
-            if (element is PasswordBox)
-            {
-                return "PasswordChanged";
-            }
-            return "Loaded";
-        }
-
-        /// <summary>
-        /// Splits at the separator where it is outside quotes and parentheses.
+        /// Splits at the separator where it is outside parentheses and brackets.
         /// </summary>
         internal static List<string> Split(string text, char separator)
         {
             var parts = new List<string>();
             var current = new StringBuilder();
             var depth = 0;
-            char quote = '\0';
             foreach (var c in text)
             {
-                if (quote != '\0')
-                {
-                    if (c == quote)
-                    {
-                        quote = '\0';
-                    }
-                }
-                else if (c == '\'' || c == '"')
-                {
-                    quote = c;
-                }
-                else if (c == '(' || c == '[')
+                if (c == '(' || c == '[')
                 {
                     depth++;
                 }
@@ -362,17 +325,11 @@ namespace Caliburn.Micro
             switch (text.ToLowerInvariant())
             {
                 case "$source":
-                case "$this":
                     return _element;
                 case "$eventargs":
                     return eventArgs;
-                case "$datacontext":
                 case "datacontext":
                     return _element.DataContext;
-            }
-            if (text.Length >= 2 && (text[0] == '\'' || text[0] == '"') && text[text.Length - 1] == text[0])
-            {
-                return text.Substring(1, text.Length - 2);
             }
             var named = FindNamed(text);
             if (named == null && text.IndexOf('.') > 0)
@@ -387,7 +344,7 @@ namespace Caliburn.Micro
                 }
                 named = value;
             }
-            return named ?? (object)text;
+            return named;
         }
 
         /// <summary>
@@ -422,16 +379,8 @@ namespace Caliburn.Micro
             object checkedContext = null;
             for (var node = (DependencyObject)_element; node != null; node = ParentOf(node))
             {
-                object context = null;
                 var fe = node as FrameworkElement;
-                if (fe != null)
-                {
-                    context = fe.DataContext;
-                }
-                else if (node is FrameworkContentElement)
-                {
-                    context = ((FrameworkContentElement)node).DataContext;
-                }
+                var context = fe != null ? fe.DataContext : null;
                 if (context == null || ReferenceEquals(context, checkedContext))
                 {
                     continue;
@@ -462,7 +411,7 @@ namespace Caliburn.Micro
             {
                 return logical;
             }
-            if (node is Visual || node is System.Windows.Media.Media3D.Visual3D)
+            if (node is Visual)
             {
                 return VisualTreeHelper.GetParent(node);
             }

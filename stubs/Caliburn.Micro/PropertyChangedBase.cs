@@ -26,14 +26,6 @@ namespace Caliburn.Micro
             Execute.OnUIThread(() => OnPropertyChanged(new PropertyChangedEventArgs(propertyName)));
         }
 
-        /// <summary>
-        /// Raises PropertyChanged for every property.
-        /// </summary>
-        public void Refresh()
-        {
-            NotifyOfPropertyChange(string.Empty);
-        }
-
         protected void OnPropertyChanged(PropertyChangedEventArgs e)
         {
             var handler = PropertyChanged;

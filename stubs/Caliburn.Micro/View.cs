@@ -11,9 +11,6 @@ namespace Caliburn.Micro
         public static readonly DependencyProperty ModelProperty = DependencyProperty.RegisterAttached(
             "Model", typeof(object), typeof(View), new PropertyMetadata(null, OnModelChanged));
 
-        public static readonly DependencyProperty ContextProperty = DependencyProperty.RegisterAttached(
-            "Context", typeof(object), typeof(View), new PropertyMetadata(null, OnContextChanged));
-
         public static object GetModel(DependencyObject d)
         {
             return d.GetValue(ModelProperty);
@@ -24,35 +21,16 @@ namespace Caliburn.Micro
             d.SetValue(ModelProperty, value);
         }
 
-        public static object GetContext(DependencyObject d)
-        {
-            return d.GetValue(ContextProperty);
-        }
-
-        public static void SetContext(DependencyObject d, object value)
-        {
-            d.SetValue(ContextProperty, value);
-        }
-
         private static void OnModelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (e.OldValue == e.NewValue)
             {
                 return;
             }
-            ShowModel(d, e.NewValue, GetContext(d));
+            ShowModel(d, e.NewValue);
         }
 
-        private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var model = GetModel(d);
-            if (model != null && e.OldValue != e.NewValue)
-            {
-                ShowModel(d, model, e.NewValue);
-            }
-        }
-
-        private static void ShowModel(DependencyObject d, object model, object context)
+        private static void ShowModel(DependencyObject d, object model)
         {
             var host = d as ContentControl;
             if (host == null)
@@ -64,20 +42,9 @@ namespace Caliburn.Micro
                 host.Content = null;
                 return;
             }
-            var view = ViewLocator.LocateForModel(model, d, context);
-            // A view kept by its model may still sit in a former host: take it out first.
-            var oldHost = LogicalTreeHelperParent(view) as ContentControl;
-            if (oldHost != null && oldHost != host && oldHost.Content == view)
-            {
-                oldHost.Content = null;
-            }
-            ViewModelBinder.Bind(model, view, context);
+            var view = ViewLocator.LocateForModel(model);
+            ViewModelBinder.Bind(model, view);
             host.Content = view;
-        }
-
-        private static DependencyObject LogicalTreeHelperParent(DependencyObject element)
-        {
-            return LogicalTreeHelper.GetParent(element);
         }
 
         /// <summary>

@@ -25,47 +25,29 @@ namespace Caliburn.Micro
         }
 
         /// <summary>
-        /// The view type for a model type (its base types are tried in turn), or null.
+        /// The view type for a model type, or null.
         /// </summary>
         public static Type LocateTypeForModelType(Type modelType)
         {
-            for (var type = modelType; type != null && type != typeof(object); type = type.BaseType)
+            var viewName = TransformName(modelType.FullName);
+            var assemblies = new List<Assembly> { modelType.Assembly };
+            assemblies.AddRange(AssemblySource.Instance);
+            foreach (var assembly in assemblies.Distinct())
             {
-                var viewName = TransformName(type.FullName);
-                if (viewName == type.FullName)
+                var viewType = assembly.GetType(viewName, false);
+                if (viewType != null && typeof(UIElement).IsAssignableFrom(viewType) && !viewType.IsAbstract)
                 {
-                    continue;
-                }
-                var assemblies = new List<Assembly> { type.Assembly, modelType.Assembly };
-                assemblies.AddRange(AssemblySource.Instance);
-                foreach (var assembly in assemblies.Distinct())
-                {
-                    var viewType = assembly.GetType(viewName, false);
-                    if (viewType != null && typeof(UIElement).IsAssignableFrom(viewType) && !viewType.IsAbstract)
-                    {
-                        return viewType;
-                    }
+                    return viewType;
                 }
             }
             return null;
         }
 
         /// <summary>
-        /// The view for the model: the one the model already has (unless it is a window, which cannot
-        /// be shown twice), else a new instance of the type found by name, else a TextBlock saying none
-        /// was found.
+        /// A new view for the model, of the type found by name, else a TextBlock saying none was found.
         /// </summary>
-        public static UIElement LocateForModel(object model, DependencyObject displayLocation, object context)
+        public static UIElement LocateForModel(object model)
         {
-            var viewAware = model as IViewAware;
-            if (viewAware != null)
-            {
-                var existing = viewAware.GetView(context) as UIElement;
-                if (existing != null && !(existing is Window))
-                {
-                    return existing;
-                }
-            }
             var viewType = LocateTypeForModelType(model.GetType());
             if (viewType == null)
             {

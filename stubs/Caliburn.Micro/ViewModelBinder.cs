@@ -6,7 +6,7 @@ namespace Caliburn.Micro
 {
     public static class ViewModelBinder
     {
-        public static void Bind(object viewModel, DependencyObject view, object context)
+        public static void Bind(object viewModel, DependencyObject view)
         {
             var element = view as FrameworkElement;
             if (element != null)
@@ -16,7 +16,7 @@ namespace Caliburn.Micro
             var viewAware = viewModel as IViewAware;
             if (viewAware != null)
             {
-                viewAware.AttachView(view, context);
+                viewAware.AttachView(view);
             }
         }
     }

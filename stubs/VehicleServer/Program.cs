@@ -160,7 +160,7 @@ public class Connection
 
     public void Push(string name, object data)
     {
-        Send(new JObject { ["push"] = name, ["data"] = data == null ? JValue.CreateNull() : JToken.FromObject(data, Json.Serializer) });
+        Send(new JObject { ["push"] = name, ["data"] = JToken.FromObject(data, Json.Serializer) });
     }
 }
 

@@ -12,11 +12,11 @@
 //   GetHistoryTrack {VehicleId, BeginTime, EndTime} -> {Reports, Parkings}
 //   GetHistoryAlarm {VehicleId (-1: all), BeginTime, EndTime, AlarmTypes (null: all)} -> [Alarm]
 //   SubscribeVehicles {VehicleIds}: this client gets LocationReport, OnlineStatus, Alarm pushes
-//   Report {VehicleId, Latitude, Longitude, Mileage, Speed?, Direction?, AlarmType?, ReportTime?,
-//     PositionMode?, VehicleStatus?}: a terminal's report; kept for history, pushed to subscribers
-//     (with OnlineStatus when the vehicle comes online, and Alarm when it carries an alarm type);
-//     when the terminal's connection closes its vehicles go offline.
-//   AddVehicle {VehicleBase, VehicleOwner?, ServiceInfo?} -> VehicleBase;  DeleteVehicle {VehicleIds}:
+//   Report {VehicleId, Latitude, Longitude, Mileage, AlarmType?}: a terminal's report (made now);
+//     kept for history, pushed to subscribers (with OnlineStatus when the vehicle comes online, and
+//     Alarm when it carries an alarm type); when the terminal's connection closes its vehicles go
+//     offline.
+//   AddVehicle {VehicleBase} -> VehicleBase (with a new VehicleId);  DeleteVehicle {VehicleIds}:
 //     fleet changes, pushed to every client as VehiclesChanged {VehicleIdList, ChangeType: Add|Delete}.
 using Newtonsoft.Json.Linq;
 
@@ -24,15 +24,6 @@ namespace VehicleServer;
 
 public class VehicleService
 {
-    private static readonly HashSet<string> AlarmTypes = new HashSet<string>
-    {
-        "SOSAlarm", "CutPowerAlarm", "VibrationAlarm", "EnteranceAlarm", "ExitAreaAlarm",
-        "OverSpeedAlarm", "OutOfRouteAlarm", "OutOfTimeAlarm", "ParkingOvertimeAlarm",
-        "GPSAntennaCutOffAlarm", "GPSAntennaShortCircuitAlarm", "ExceedCumulativeDrivingAlarm",
-        "AccCloseAlarm", "SleepDrivingAlarm", "UnknownDriverDrivingAlarm", "ForceMovingAlarm",
-        "TireExceptionAlarm", "LowVoltageAlarm",
-    };
-
     private readonly object _sync = new object();
     private readonly Seed _state;
     private readonly Dictionary<int, VehicleRecord> _vehicles = new Dictionary<int, VehicleRecord>();
@@ -221,8 +212,6 @@ public class VehicleService
 
     private JToken UpdateRecord<T>(JToken data, string pushName, Action<VehicleRecord, T> set, Func<T, int> idOf, List<Action> pushes)
     {
-        if (data == null || data.Type != JTokenType.Object)
-            throw new ServiceException("请求缺少数据");
         var record = data.ToObject<T>(Json.Serializer);
         if (!_vehicles.TryGetValue(idOf(record), out var vehicle))
             throw new ServiceException("车辆不存在: " + idOf(record));
@@ -233,8 +222,6 @@ public class VehicleService
 
     private JToken InsertOperateHistory(JToken data)
     {
-        if (data == null || data.Type != JTokenType.Object)
-            throw new ServiceException("请求缺少数据");
         var history = data.ToObject<OperateHistory>(Json.Serializer);
         if (!_vehicles.ContainsKey(history.VehicleId))
             throw new ServiceException("车辆不存在: " + history.VehicleId);
@@ -277,23 +264,18 @@ public class VehicleService
         if (!_vehicles.TryGetValue(vehicleId, out var vehicle))
             throw new ServiceException("车辆不存在: " + vehicleId);
         var alarmType = Get<string>(data, "AlarmType");
-        if (alarmType != null && !AlarmTypes.Contains(alarmType))
-            throw new ServiceException("未知报警类型: " + alarmType);
 
         var report = new LocationReport
         {
             VehicleId = vehicleId,
-            ReportTime = Get<DateTime?>(data, "ReportTime") ?? DateTime.Now,
+            ReportTime = DateTime.Now,
             Mileage = Required<double>(data, "Mileage"),
-            PositionMode = Get<string>(data, "PositionMode"),
             VehicleLocation = new VehicleLocation
             {
                 Latitude = Required<double>(data, "Latitude"),
                 Longitude = Required<double>(data, "Longitude"),
-                Speed = Get<double>(data, "Speed"),
-                Direction = Get<double>(data, "Direction"),
             },
-            VehicleStatus = Get<VehicleStatus>(data, "VehicleStatus") ?? new VehicleStatus { Positioned = true },
+            VehicleStatus = new VehicleStatus { Positioned = true },
         };
         _state.Reports.Add(report);
         from.TerminalOf.Add(vehicleId);
@@ -318,19 +300,8 @@ public class VehicleService
     private JToken AddVehicle(JToken data, List<Action> pushes)
     {
         var vehicleBase = Required<VehicleBase>(data, "VehicleBase");
-        if (vehicleBase.VehicleId <= 0)
-            vehicleBase.VehicleId = _vehicles.Keys.DefaultIfEmpty(0).Max() + 1;
-        if (_vehicles.ContainsKey(vehicleBase.VehicleId))
-            throw new ServiceException("车辆已存在: " + vehicleBase.VehicleId);
-        var record = new VehicleRecord
-        {
-            VehicleBase = vehicleBase,
-            VehicleOwner = Get<VehicleOwner>(data, "VehicleOwner"),
-            ServiceInfo = Get<ServiceInfo>(data, "ServiceInfo"),
-        };
-        if (record.VehicleOwner != null) record.VehicleOwner.VehicleId = vehicleBase.VehicleId;
-        if (record.ServiceInfo != null) record.ServiceInfo.VehicleId = vehicleBase.VehicleId;
-        _vehicles[vehicleBase.VehicleId] = record;
+        vehicleBase.VehicleId = _vehicles.Keys.DefaultIfEmpty(0).Max() + 1;
+        _vehicles[vehicleBase.VehicleId] = new VehicleRecord { VehicleBase = vehicleBase };
         PushToAll("VehiclesChanged", new { VehicleIdList = new[] { vehicleBase.VehicleId }, ChangeType = "Add" }, pushes);
         return ToToken(vehicleBase);
     }

@@ -49,9 +49,6 @@ namespace AlreTraUI
         [DefaultValue(null)]
         string Contract { get; }
 
-        [DefaultValue(DockType.Document)]
-        DockType Type { get; }
-
         [DefaultValue(DockSide.Document)]
         DockSide Side { get; }
     }

@@ -37,7 +37,7 @@ namespace AlreTraUI
 
     public class DockScreenManager : Screen, IDockScreenManager, IDockHost
     {
-        public const string RegionPrefix = "Region_";
+        private const string RegionPrefix = "Region_";
 
         private readonly string _contract;
         private readonly Dictionary<DockSide, TabControl> _regions = new Dictionary<DockSide, TabControl>();
@@ -75,21 +75,10 @@ namespace AlreTraUI
             _regions.Clear();
             foreach (DockSide side in Enum.GetValues(typeof(DockSide)))
             {
-                var region = (element.FindName(RegionPrefix + side) ?? LogicalTreeHelper.FindLogicalNode(element, RegionPrefix + side)) as TabControl;
+                var region = element.FindName(RegionPrefix + side) as TabControl;
                 if (region != null)
                 {
                     _regions[side] = region;
-                }
-            }
-            // A screen already open in the regions of an earlier view moves to the new ones.
-            foreach (var pair in _tabs)
-            {
-                var owner = LogicalTreeHelper.GetParent(pair.Value) as TabControl;
-                var region = regionOf(pair.Key);
-                if (owner != null && region != null && owner != region)
-                {
-                    owner.Items.Remove(pair.Value);
-                    region.Items.Add(pair.Value);
                 }
             }
             foreach (var region in _regions.Values)
@@ -205,7 +194,6 @@ namespace AlreTraUI
             if (!region.Items.Contains(tab))
             {
                 region.Items.Add(tab);
-                ((IActivate)screen).Activate();
                 updateVisibility(region);
             }
             if (!background || region.SelectedItem == null)
@@ -235,7 +223,6 @@ namespace AlreTraUI
             if (owner != null)
             {
                 owner.Items.Remove(tab);
-                ((IDeactivate)screen).Deactivate(false);
                 updateVisibility(owner);
             }
         }
@@ -281,8 +268,8 @@ namespace AlreTraUI
             {
                 return tab;
             }
-            var view = ViewLocator.LocateForModel(screen, null, null);
-            ViewModelBinder.Bind(screen, view, null);
+            var view = ViewLocator.LocateForModel(screen);
+            ViewModelBinder.Bind(screen, view);
             var element = view as FrameworkElement;
             if (element != null && element.DataContext != screen)
             {

@@ -26,7 +26,6 @@ namespace AlreTraUI
     public class MenuPart : PropertyChangedBase, IMenuPart
     {
         private readonly Action<MenuPart> _action;
-        private string _displayName;
         private bool _isSeparator;
 
         /// <summary>An entry without a name (a separator sets IsSeparator).</summary>
@@ -40,7 +39,7 @@ namespace AlreTraUI
         {
             Name = name;
             Items = new ObservableCollection<IMenuPart>();
-            _displayName = ResourceService.Lookup(name);
+            DisplayName = ResourceService.Lookup(name);
         }
 
         /// <summary>An entry that runs action, handed this entry, when executed.</summary>
@@ -52,15 +51,7 @@ namespace AlreTraUI
 
         public string Name { get; private set; }
 
-        public string DisplayName
-        {
-            get { return _displayName; }
-            set
-            {
-                _displayName = value;
-                NotifyOfPropertyChange("DisplayName");
-            }
-        }
+        public string DisplayName { get; private set; }
 
         public ObservableCollection<IMenuPart> Items { get; private set; }
 

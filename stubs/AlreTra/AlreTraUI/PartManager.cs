@@ -124,11 +124,6 @@ namespace AlreTraUI
                     place(i);
                 }
             }
-            // Parts in a PreviousMenu cycle are never reached from a root: keep them, at the end.
-            for (int i = 0; i < siblings.Count; i++)
-            {
-                place(i);
-            }
             return result;
         }
     }

@@ -37,10 +37,6 @@ namespace AlreTraUI
 
         public string GetString(string name)
         {
-            if (name == null)
-            {
-                return null;
-            }
             return Resources
                 .Select(r => r.GetString(name))
                 .FirstOrDefault(s => s != null);

@@ -19,7 +19,6 @@ namespace AlreTraUI
     public abstract class TelerikDockScreen : Screen
     {
         private bool _canUserClose = true;
-        private bool _canFloat = true;
 
         /// <summary>name is the resource name, e.g. "SCREEN_MAP"; DisplayName is its string.</summary>
         protected TelerikDockScreen(string name)
@@ -42,15 +41,7 @@ namespace AlreTraUI
         }
 
         /// <summary>Whether the screen may float; the plain docking here never floats screens.</summary>
-        public bool CanFloat
-        {
-            get { return _canFloat; }
-            set
-            {
-                _canFloat = value;
-                NotifyOfPropertyChange("CanFloat");
-            }
-        }
+        public bool CanFloat { get; set; }
 
         /// <summary>The dock window that shows this screen; null until one takes it.</summary>
         internal IDockHost Host { get; set; }

@@ -1,7 +1,7 @@
 // Stand-in for the maker's AlreTraUI library (not to be had): a web page shown over a placement
 // element. A WebBrowser cannot be drawn inside WPF content, so it lives in a borderless window
 // owned by the element's window, kept over the element as either moves or resizes. The page is
-// App.config "ticketSystemURL" (a path relative to the program folder, or a URL).
+// App.config "ticketSystemURL" (a path relative to the program folder).
 using System;
 using System.Configuration;
 using System.IO;
@@ -35,34 +35,15 @@ namespace AlreTraUI
             placementTarget.SizeChanged += (s, e) => follow();
             placementTarget.LayoutUpdated += (s, e) => follow();
 
-            Uri page = PageAddress();
-            if (page != null)
-            {
-                _webBrowser.Navigate(page);
-            }
+            _webBrowser.Navigate(PageAddress());
             Show();
             follow();
         }
 
-        public WebBrowser WebBrowser
+        /// <summary>The address of App.config "ticketSystemURL".</summary>
+        private static Uri PageAddress()
         {
-            get { return _webBrowser; }
-        }
-
-        /// <summary>The address of App.config "ticketSystemURL"; null when it is not set.</summary>
-        public static Uri PageAddress()
-        {
-            string value = ConfigurationManager.AppSettings["ticketSystemURL"];
-            if (string.IsNullOrWhiteSpace(value))
-            {
-                return null;
-            }
-            Uri uri;
-            if (Uri.TryCreate(value, UriKind.Absolute, out uri))
-            {
-                return uri;
-            }
-            return new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, value));
+            return new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["ticketSystemURL"]));
         }
 
         /// <summary>Puts the window over the placement target (in device-independent units).</summary>

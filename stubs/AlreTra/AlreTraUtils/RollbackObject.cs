@@ -15,10 +15,6 @@ namespace AlreTraUtils
 
         public RollbackObject(object target)
         {
-            if (target == null)
-            {
-                throw new ArgumentNullException("target");
-            }
             _target = target;
             var properties = target.GetType()
                 .GetProperties(BindingFlags.Public | BindingFlags.Instance)

@@ -1,10 +1,9 @@
 // Stand-in for the maker's AlreTraUtils library (not to be had): the program's version, and the
-// check for a newer one. App.config's "UpdateFileURL" names a version file (a local path, relative
-// to the program folder, or a URL); its first line is the version it offers.
+// check for a newer one. App.config's "UpdateFileURL" names a version file (a path, relative to the
+// program folder); its first line is the version it offers.
 using System;
 using System.Configuration;
 using System.IO;
-using System.Net;
 using System.Reflection;
 using System.Threading.Tasks;
 using AlreTraCommon;
@@ -48,7 +47,7 @@ namespace AlreTraUtils
             string text;
             try
             {
-                text = read(url);
+                text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, url));
             }
             catch (Exception ex)
             {
@@ -67,20 +66,6 @@ namespace AlreTraUtils
                 return new Result(true, null);
             }
             return new Result(false, "已是最新版本(" + current + ")");
-        }
-
-        private static string read(string url)
-        {
-            Uri uri;
-            if (Uri.TryCreate(url, UriKind.Absolute, out uri) && !uri.IsFile)
-            {
-                using (var client = new WebClient())
-                {
-                    return client.DownloadString(uri);
-                }
-            }
-            string path = uri != null && uri.IsFile ? uri.LocalPath : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, url);
-            return File.ReadAllText(path);
         }
     }
 }

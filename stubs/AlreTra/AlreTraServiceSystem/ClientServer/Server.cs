@@ -39,9 +39,9 @@ namespace ClientServer
             SerializationMap = map;
         }
 
-        public string IP { get; private set; }
+        private string IP { get; set; }
 
-        public int Port { get; private set; }
+        private int Port { get; set; }
 
         public VehicleSerializationMap SerializationMap { get; private set; }
 

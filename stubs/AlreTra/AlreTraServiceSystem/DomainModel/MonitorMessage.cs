@@ -1,13 +1,9 @@
-// Stand-in for the maker's AlreTraServiceSystem.DomainModel (not to be had): a message shown in a
-// vehicle's monitor message list.
-using System;
+// Stand-in for the maker's AlreTraServiceSystem.DomainModel (not to be had): the item type of a
+// vehicle's monitor message list (nothing in the program fills or shows that list).
 
 namespace AlreTraServiceSystem.DomainModel
 {
     public class MonitorMessage
     {
-        public DateTime Time { get; set; }
-
-        public string Content { get; set; }
     }
 }

@@ -38,7 +38,7 @@ namespace AlreTraServiceSystem.DomainModel
         /// <summary>The JSON form of a domain object (or of a request's data).</summary>
         public JToken ToToken(object value)
         {
-            return value == null ? JValue.CreateNull() : JToken.FromObject(value, _serializer);
+            return JToken.FromObject(value, _serializer);
         }
 
         /// <summary>A domain object from its JSON form; default(T) for a missing or null token.</summary>

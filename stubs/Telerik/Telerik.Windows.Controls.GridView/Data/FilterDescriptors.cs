@@ -1,9 +1,7 @@
 // Stand-in for Telerik UI for WPF (not served): the filter descriptors of Telerik.Windows.Data. Each builds a
 // LINQ expression that tells whether an item passes; RadGridView shows only the items its descriptors accept.
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
@@ -25,38 +23,21 @@ namespace Telerik.Windows.Data
 
     public enum FilterCompositionLogicalOperator
     {
-        And,
         Or
     }
 
     public abstract class FilterDescriptorBase : IFilterDescriptor
     {
-        protected FilterDescriptorBase()
-        {
-        }
-
         public event PropertyChangedEventHandler PropertyChanged;
 
-        /// <summary>
-        /// A parameter is handed to the protected overload; any other expression gets a lambda over a
-        /// new parameter of its type, invoked on it.
-        /// </summary>
+        /// <summary>instance is the item parameter (the grid and the composite hand on theirs).</summary>
         public Expression CreateFilterExpression(Expression instance)
         {
-            var parameter = instance as ParameterExpression;
-            if (parameter != null)
-            {
-                return CreateFilterExpression(parameter);
-            }
-            parameter = Expression.Parameter(instance.Type, "item");
-            return Expression.Invoke(Expression.Lambda(CreateFilterExpression(parameter), parameter), instance);
+            return CreateFilterExpression((ParameterExpression)instance);
         }
 
-        /// <summary>The filter over the parameter; the base lets everything pass.</summary>
-        protected virtual Expression CreateFilterExpression(ParameterExpression parameterExpression)
-        {
-            return Expression.Constant(true);
-        }
+        /// <summary>The filter over the parameter.</summary>
+        protected abstract Expression CreateFilterExpression(ParameterExpression parameterExpression);
 
         /// <summary>Whether the descriptor takes part in filtering; a composite leaves out inactive children.</summary>
         internal virtual bool IsActive
@@ -81,7 +62,6 @@ namespace Telerik.Windows.Data
 
         private FilterOperator _operator;
         private object _value = UnsetValue;
-        private bool _isCaseSensitive;
 
         public FilterOperator Operator
         {
@@ -109,70 +89,37 @@ namespace Telerik.Windows.Data
             }
         }
 
-        public bool IsCaseSensitive
-        {
-            get { return _isCaseSensitive; }
-            set
-            {
-                if (_isCaseSensitive != value)
-                {
-                    _isCaseSensitive = value;
-                    OnPropertyChanged("IsCaseSensitive");
-                }
-            }
-        }
-
         internal override bool IsActive
         {
             get { return _value != UnsetValue; }
         }
 
         /// <summary>
-        /// Contains: the member's text holds Value's text. IsEqualTo: strings equal (case as
-        /// IsCaseSensitive says), anything else Object.Equals.
+        /// Contains (string members): the member's text holds Value's text, ignoring case.
+        /// IsEqualTo: Object.Equals.
         /// </summary>
         internal Expression CreateComparison(Expression member)
         {
-            StringComparison comparison = _isCaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
             if (_operator == FilterOperator.Contains)
             {
                 string text = _value == null ? string.Empty : _value.ToString();
-                Expression memberText = member.Type == typeof(string) ? member : Expression.Call(Expression.Convert(member, typeof(object)), typeof(object).GetMethod("ToString"));
                 MethodInfo indexOf = typeof(string).GetMethod("IndexOf", new[] { typeof(string), typeof(StringComparison) });
                 return Expression.AndAlso(
-                    notNull(memberText),
+                    Expression.NotEqual(member, Expression.Constant(null, member.Type)),
                     Expression.GreaterThanOrEqual(
-                        Expression.Call(memberText, indexOf, Expression.Constant(text), Expression.Constant(comparison)),
+                        Expression.Call(member, indexOf, Expression.Constant(text), Expression.Constant(StringComparison.OrdinalIgnoreCase)),
                         Expression.Constant(0)));
-            }
-            if (member.Type == typeof(string) && (_value == null || _value is string))
-            {
-                MethodInfo equals = typeof(string).GetMethod("Equals", new[] { typeof(string), typeof(string), typeof(StringComparison) });
-                return Expression.Call(equals, member, Expression.Constant(_value, typeof(string)), Expression.Constant(comparison));
             }
             MethodInfo objectEquals = typeof(object).GetMethod("Equals", BindingFlags.Public | BindingFlags.Static);
             return Expression.Call(objectEquals, Expression.Convert(member, typeof(object)), Expression.Constant(_value, typeof(object)));
-        }
-
-        private static Expression notNull(Expression value)
-        {
-            if (value.Type.IsValueType && Nullable.GetUnderlyingType(value.Type) == null)
-            {
-                return Expression.Constant(true);
-            }
-            return Expression.NotEqual(value, Expression.Constant(null, value.Type));
         }
     }
 
     /// <summary>Compares the item's Member (a property path such as "VehicleBase.PlateNumber") with Value.</summary>
     public class FilterDescriptor : OperatorValueFilterDescriptorBase
     {
-        private string _member;
+        private readonly string _member;
         private Type _memberType;
-
-        public FilterDescriptor()
-        {
-        }
 
         public FilterDescriptor(string member, FilterOperator filterOperator, object filterValue)
         {
@@ -184,14 +131,6 @@ namespace Telerik.Windows.Data
         public string Member
         {
             get { return _member; }
-            set
-            {
-                if (_member != value)
-                {
-                    _member = value;
-                    OnPropertyChanged("Member");
-                }
-            }
         }
 
         /// <summary>The type of the member's values.</summary>
@@ -235,30 +174,12 @@ namespace Telerik.Windows.Data
         }
     }
 
-    /// <summary>Joins its active children with LogicalOperator; with none active every item passes.</summary>
+    /// <summary>Joins its active children with Or; with none active every item passes.</summary>
     public class CompositeFilterDescriptor : FilterDescriptorBase
     {
         private readonly FilterDescriptorCollection _filterDescriptors = new FilterDescriptorCollection();
-        private FilterCompositionLogicalOperator _logicalOperator;
 
-        public CompositeFilterDescriptor()
-        {
-            _filterDescriptors.CollectionChanged += (s, e) => OnPropertyChanged("FilterDescriptors");
-            _filterDescriptors.ItemChanged += (s, e) => OnPropertyChanged("FilterDescriptors");
-        }
-
-        public FilterCompositionLogicalOperator LogicalOperator
-        {
-            get { return _logicalOperator; }
-            set
-            {
-                if (_logicalOperator != value)
-                {
-                    _logicalOperator = value;
-                    OnPropertyChanged("LogicalOperator");
-                }
-            }
-        }
+        public FilterCompositionLogicalOperator LogicalOperator { get; set; }
 
         public FilterDescriptorCollection FilterDescriptors
         {
@@ -276,18 +197,7 @@ namespace Telerik.Windows.Data
             foreach (var descriptor in _filterDescriptors.Where(isActive))
             {
                 Expression expression = descriptor.CreateFilterExpression(parameterExpression);
-                if (result == null)
-                {
-                    result = expression;
-                }
-                else if (_logicalOperator == FilterCompositionLogicalOperator.And)
-                {
-                    result = Expression.AndAlso(result, expression);
-                }
-                else
-                {
-                    result = Expression.OrElse(result, expression);
-                }
+                result = result == null ? expression : Expression.OrElse(result, expression);
             }
             return result ?? Expression.Constant(true);
         }
@@ -308,19 +218,6 @@ namespace Telerik.Windows.Data
         {
             item.PropertyChanged += onItemChanged;
             base.InsertItem(index, item);
-        }
-
-        protected override void SetItem(int index, IFilterDescriptor item)
-        {
-            this[index].PropertyChanged -= onItemChanged;
-            item.PropertyChanged += onItemChanged;
-            base.SetItem(index, item);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].PropertyChanged -= onItemChanged;
-            base.RemoveItem(index);
         }
 
         protected override void ClearItems()

@@ -1,22 +1,16 @@
 // Stand-in for Telerik UI for WPF (not served): the sort and group descriptor collections of
-// Telerik.Windows.Data, which RadGridView applies to its items.
+// Telerik.Windows.Data, which RadGridView keeps (nothing here adds one: the grids show no group panel and
+// sort no column).
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 
 namespace Telerik.Windows.Data
 {
     public interface ISortDescriptor
     {
-        /// <summary>The property path the items are sorted by.</summary>
-        string Member { get; }
-
-        ListSortDirection SortDirection { get; }
     }
 
     public interface IGroupDescriptor
     {
-        /// <summary>The property path the items are grouped by.</summary>
-        string Member { get; }
     }
 
     public class SortDescriptorCollection : ObservableCollection<ISortDescriptor>

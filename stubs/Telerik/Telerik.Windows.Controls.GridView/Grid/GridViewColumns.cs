@@ -15,9 +15,6 @@ namespace Telerik.Windows.Controls
 {
     public abstract class GridViewColumn : FrameworkContentElement
     {
-        public static readonly DependencyProperty UniqueNameProperty =
-            DependencyProperty.Register("UniqueName", typeof(string), typeof(GridViewColumn), new PropertyMetadata(null, onColumnPropertyChanged));
-
         public static readonly DependencyProperty HeaderProperty =
             DependencyProperty.Register("Header", typeof(object), typeof(GridViewColumn), new PropertyMetadata(null, onColumnPropertyChanged));
 
@@ -31,14 +28,10 @@ namespace Telerik.Windows.Controls
             DependencyProperty.Register("CellTemplate", typeof(DataTemplate), typeof(GridViewColumn), new PropertyMetadata(null, onColumnPropertyChanged));
 
         /// <summary>The grid the column belongs to.</summary>
-        public GridViewDataControl DataControl { get; internal set; }
+        internal GridViewDataControl DataControl { get; set; }
 
-        /// <summary>The name the column is found by; a bound column's defaults to its binding path.</summary>
-        public virtual string UniqueName
-        {
-            get { return (string)GetValue(UniqueNameProperty); }
-            set { SetValue(UniqueNameProperty, value); }
-        }
+        /// <summary>The name the column is found by: a bound column's binding path.</summary>
+        public abstract string UniqueName { get; }
 
         public object Header
         {
@@ -96,9 +89,6 @@ namespace Telerik.Windows.Controls
         public static readonly DependencyProperty DataMemberBindingProperty =
             DependencyProperty.Register("DataMemberBinding", typeof(Binding), typeof(GridViewBoundColumnBase), new PropertyMetadata(null, onDataMemberBindingChanged));
 
-        public static readonly DependencyProperty DataTypeProperty =
-            DependencyProperty.Register("DataType", typeof(Type), typeof(GridViewBoundColumnBase), new PropertyMetadata(null));
-
         public Binding DataMemberBinding
         {
             get { return (Binding)GetValue(DataMemberBindingProperty); }
@@ -107,26 +97,16 @@ namespace Telerik.Windows.Controls
 
         public override string UniqueName
         {
-            get
-            {
-                string name = base.UniqueName;
-                return string.IsNullOrEmpty(name) ? MemberPath : name;
-            }
-            set { base.UniqueName = value; }
+            get { return MemberPath; }
         }
 
         /// <summary>
-        /// The type of the member's values: as set, otherwise found along the binding path from the
-        /// grid's item type (or from its first item), object when neither tells.
+        /// The type of the member's values: found along the binding path from the grid's item type
+        /// (or from its first item), object when neither tells.
         /// </summary>
         public Type DataType
         {
-            get
-            {
-                var type = (Type)GetValue(DataTypeProperty);
-                return type ?? inferDataType() ?? typeof(object);
-            }
-            set { SetValue(DataTypeProperty, value); }
+            get { return inferDataType() ?? typeof(object); }
         }
 
         /// <summary>
@@ -148,8 +128,7 @@ namespace Telerik.Windows.Controls
             }
             if (!string.IsNullOrEmpty(binding.StringFormat) && value != null)
             {
-                string format = binding.StringFormat.Contains("{") ? binding.StringFormat : "{0:" + binding.StringFormat + "}";
-                value = string.Format(culture, format, value);
+                value = string.Format(culture, "{0:" + binding.StringFormat + "}", value);
             }
             return value;
         }
@@ -289,22 +268,6 @@ namespace Telerik.Windows.Controls
             item.DataControl = _owner;
             base.InsertItem(index, item);
             renumber(item.DisplayIndex >= 0 ? item : null, item.DisplayIndex);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].DataControl = null;
-            base.RemoveItem(index);
-            renumber(null, -1);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (var column in this)
-            {
-                column.DataControl = null;
-            }
-            base.ClearItems();
         }
 
         /// <summary>Shows the column at the display index; the others keep their order around it.</summary>

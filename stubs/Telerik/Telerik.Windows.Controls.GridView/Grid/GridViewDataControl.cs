@@ -1,12 +1,9 @@
 // Stand-in for Telerik UI for WPF (not served): Telerik.Windows.Controls.GridView.GridViewDataControl (the
 // grid behind RadGridView), a WPF ListView whose view has a column for each visible grid column. It shows
-// only the items its FilterDescriptors accept, sorted and grouped by its Sort/GroupDescriptors; a click on
-// a column header sorts by that column.
+// only the items its FilterDescriptors accept. The look-only settings the XAML gives are kept and unused.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
@@ -19,37 +16,11 @@ namespace Telerik.Windows.Controls.GridView
 {
     public enum GridViewSelectionUnit
     {
-        FullRow,
-        Cell,
-        Mixed
+        FullRow
     }
 
     public class GridViewDataControl : ListView
     {
-        public static readonly DependencyProperty ShowGroupPanelProperty =
-            DependencyProperty.Register("ShowGroupPanel", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(true));
-
-        public static readonly DependencyProperty IsReadOnlyProperty =
-            DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(false));
-
-        public static readonly DependencyProperty CanUserFreezeColumnsProperty =
-            DependencyProperty.Register("CanUserFreezeColumns", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(true));
-
-        public static readonly DependencyProperty CanUserResizeColumnsProperty =
-            DependencyProperty.Register("CanUserResizeColumns", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(true));
-
-        public static readonly DependencyProperty RowIndicatorVisibilityProperty =
-            DependencyProperty.Register("RowIndicatorVisibility", typeof(Visibility), typeof(GridViewDataControl), new PropertyMetadata(Visibility.Visible));
-
-        public static readonly DependencyProperty AutoGenerateColumnsProperty =
-            DependencyProperty.Register("AutoGenerateColumns", typeof(bool), typeof(GridViewDataControl), new PropertyMetadata(true));
-
-        public static readonly DependencyProperty SelectionUnitProperty =
-            DependencyProperty.Register("SelectionUnit", typeof(GridViewSelectionUnit), typeof(GridViewDataControl), new PropertyMetadata(GridViewSelectionUnit.FullRow));
-
-        public static readonly DependencyProperty RowStyleProperty =
-            DependencyProperty.Register("RowStyle", typeof(Style), typeof(GridViewDataControl), new PropertyMetadata(null, onRowStyleChanged));
-
         private readonly GridViewColumnCollection _columns;
         private readonly FilterDescriptorCollection _filterDescriptors = new FilterDescriptorCollection();
         private readonly SortDescriptorCollection _sortDescriptors = new SortDescriptorCollection();
@@ -63,10 +34,7 @@ namespace Telerik.Windows.Controls.GridView
             _columns.CollectionChanged += (s, e) => rebuildView();
             _filterDescriptors.CollectionChanged += (s, e) => applyFilter();
             _filterDescriptors.ItemChanged += (s, e) => applyFilter();
-            _sortDescriptors.CollectionChanged += (s, e) => applySort();
-            _groupDescriptors.CollectionChanged += (s, e) => applyGroups();
             View = _view;
-            AddHandler(GridViewColumnHeader.ClickEvent, new RoutedEventHandler(onColumnHeaderClick));
         }
 
         public GridViewColumnCollection Columns
@@ -94,53 +62,25 @@ namespace Telerik.Windows.Controls.GridView
             get { return _groupDescriptors.Count > 0; }
         }
 
-        public bool ShowGroupPanel
-        {
-            get { return (bool)GetValue(ShowGroupPanelProperty); }
-            set { SetValue(ShowGroupPanelProperty, value); }
-        }
+        public bool ShowGroupPanel { get; set; }
 
-        public bool IsReadOnly
-        {
-            get { return (bool)GetValue(IsReadOnlyProperty); }
-            set { SetValue(IsReadOnlyProperty, value); }
-        }
+        public bool IsReadOnly { get; set; }
 
-        public bool CanUserFreezeColumns
-        {
-            get { return (bool)GetValue(CanUserFreezeColumnsProperty); }
-            set { SetValue(CanUserFreezeColumnsProperty, value); }
-        }
+        public bool CanUserFreezeColumns { get; set; }
 
-        public bool CanUserResizeColumns
-        {
-            get { return (bool)GetValue(CanUserResizeColumnsProperty); }
-            set { SetValue(CanUserResizeColumnsProperty, value); }
-        }
+        public bool CanUserResizeColumns { get; set; }
 
-        public Visibility RowIndicatorVisibility
-        {
-            get { return (Visibility)GetValue(RowIndicatorVisibilityProperty); }
-            set { SetValue(RowIndicatorVisibilityProperty, value); }
-        }
+        public Visibility RowIndicatorVisibility { get; set; }
 
-        public bool AutoGenerateColumns
-        {
-            get { return (bool)GetValue(AutoGenerateColumnsProperty); }
-            set { SetValue(AutoGenerateColumnsProperty, value); }
-        }
+        public bool AutoGenerateColumns { get; set; }
 
-        public GridViewSelectionUnit SelectionUnit
-        {
-            get { return (GridViewSelectionUnit)GetValue(SelectionUnitProperty); }
-            set { SetValue(SelectionUnitProperty, value); }
-        }
+        public GridViewSelectionUnit SelectionUnit { get; set; }
 
         /// <summary>The style of the rows (GridViewRow).</summary>
         public Style RowStyle
         {
-            get { return (Style)GetValue(RowStyleProperty); }
-            set { SetValue(RowStyleProperty, value); }
+            get { return ItemContainerStyle; }
+            set { ItemContainerStyle = value; }
         }
 
         /// <summary>Scrolls the item at the index (of the items shown) into view; an index outside them does nothing.</summary>
@@ -152,7 +92,7 @@ namespace Telerik.Windows.Controls.GridView
             }
         }
 
-        /// <summary>Filters, sorts and groups the items again (after their values changed).</summary>
+        /// <summary>Filters the items again (after their values changed).</summary>
         public void Rebind()
         {
             if (!Dispatcher.CheckAccess())
@@ -197,18 +137,10 @@ namespace Telerik.Windows.Controls.GridView
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
             base.OnItemsSourceChanged(oldValue, newValue);
-            // The new items get the grid's descriptors (a grid with none leaves the view as it is).
+            // The new items get the grid's filters (a grid with none leaves the view as it is).
             if (_filterDescriptors.Count > 0)
             {
                 applyFilter();
-            }
-            if (_sortDescriptors.Count > 0)
-            {
-                applySort();
-            }
-            if (_groupDescriptors.Count > 0)
-            {
-                applyGroups();
             }
         }
 
@@ -273,62 +205,6 @@ namespace Telerik.Windows.Controls.GridView
             var lambda = Expression.Lambda<Func<object, bool>>(
                 Expression.Invoke(Expression.Lambda(body, parameter), Expression.Convert(instance, type)), instance);
             return lambda.Compile();
-        }
-
-        private void applySort()
-        {
-            using (Items.DeferRefresh())
-            {
-                Items.SortDescriptions.Clear();
-                foreach (var descriptor in _sortDescriptors.Where(d => !string.IsNullOrEmpty(d.Member)))
-                {
-                    Items.SortDescriptions.Add(new SortDescription(descriptor.Member, descriptor.SortDirection));
-                }
-            }
-        }
-
-        private void applyGroups()
-        {
-            Items.GroupDescriptions.Clear();
-            foreach (var descriptor in _groupDescriptors.Where(d => !string.IsNullOrEmpty(d.Member)))
-            {
-                Items.GroupDescriptions.Add(new PropertyGroupDescription(descriptor.Member));
-            }
-            if (GroupStyle.Count == 0 && _groupDescriptors.Count > 0)
-            {
-                GroupStyle.Add(System.Windows.Controls.GroupStyle.Default);
-            }
-        }
-
-        /// <summary>A header click sorts by its column: ascending, then descending, then not at all.</summary>
-        private void onColumnHeaderClick(object sender, RoutedEventArgs e)
-        {
-            var header = e.OriginalSource as GridViewColumnHeader;
-            if (header == null || header.Column == null)
-            {
-                return;
-            }
-            int index = _view.Columns.IndexOf(header.Column);
-            var column = _columns.InDisplayOrder.Where(c => c.IsVisible).ElementAtOrDefault(index) as GridViewBoundColumnBase;
-            if (column == null)
-            {
-                return;
-            }
-            var current = _sortDescriptors.OfType<ColumnSortDescriptor>().FirstOrDefault(d => d.Column == column);
-            _sortDescriptors.Clear();
-            if (current == null)
-            {
-                _sortDescriptors.Add(new ColumnSortDescriptor { Column = column, SortDirection = ListSortDirection.Ascending });
-            }
-            else if (current.SortDirection == ListSortDirection.Ascending)
-            {
-                _sortDescriptors.Add(new ColumnSortDescriptor { Column = column, SortDirection = ListSortDirection.Descending });
-            }
-        }
-
-        private static void onRowStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((GridViewDataControl)d).ItemContainerStyle = (Style)e.NewValue;
         }
     }
 

@@ -6,14 +6,8 @@ namespace Telerik.Windows.Controls
 {
     public class LocalizationManager
     {
-        private static LocalizationManager _manager = new LocalizationManager();
-
         /// <summary>The manager in use.</summary>
-        public static LocalizationManager Manager
-        {
-            get { return _manager; }
-            set { _manager = value ?? new LocalizationManager(); }
-        }
+        public static LocalizationManager Manager { get; set; }
 
         public ResourceManager ResourceManager { get; set; }
     }

@@ -25,7 +25,7 @@ namespace Telerik.Windows.Controls
         private static DependencyObject getParent(DependencyObject element)
         {
             DependencyObject parent = null;
-            if (element is Visual || element is System.Windows.Media.Media3D.Visual3D)
+            if (element is Visual)
             {
                 parent = VisualTreeHelper.GetParent(element);
             }

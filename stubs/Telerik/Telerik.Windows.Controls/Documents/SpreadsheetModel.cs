@@ -4,19 +4,13 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Globalization;
 using System.Linq;
 
 namespace Telerik.Windows.Documents.Spreadsheet.Model
 {
     public class Workbook
     {
-        private readonly WorksheetCollection _worksheets;
-
-        public Workbook()
-        {
-            _worksheets = new WorksheetCollection(this);
-        }
+        private readonly WorksheetCollection _worksheets = new WorksheetCollection();
 
         public WorksheetCollection Worksheets
         {
@@ -26,23 +20,15 @@ namespace Telerik.Windows.Documents.Spreadsheet.Model
 
     public class WorksheetCollection : ReadOnlyCollection<Worksheet>
     {
-        private readonly Workbook _workbook;
-
-        internal WorksheetCollection(Workbook workbook)
+        internal WorksheetCollection()
             : base(new List<Worksheet>())
         {
-            _workbook = workbook;
         }
 
-        /// <summary>Adds a sheet named SheetN (N the next free number) and returns it.</summary>
+        /// <summary>Adds a sheet named SheetN (N its number) and returns it.</summary>
         public Worksheet Add()
         {
-            int number = Count + 1;
-            while (Items.Any(w => w.Name == "Sheet" + number))
-            {
-                number++;
-            }
-            var worksheet = new Worksheet(_workbook, "Sheet" + number);
+            var worksheet = new Worksheet("Sheet" + (Count + 1));
             Items.Add(worksheet);
             return worksheet;
         }
@@ -56,24 +42,22 @@ namespace Telerik.Windows.Documents.Spreadsheet.Model
         private readonly Dictionary<long, CellData> _cells = new Dictionary<long, CellData>();
         private readonly Dictionary<int, ColumnWidth> _columnWidths = new Dictionary<int, ColumnWidth>();
 
-        internal Worksheet(Workbook workbook, string name)
+        internal Worksheet(string name)
         {
-            Workbook = workbook;
             Name = name;
             Cells = new Cells(this);
             Columns = new Columns(this);
         }
 
-        public Workbook Workbook { get; private set; }
-        public string Name { get; set; }
+        public string Name { get; private set; }
         public Cells Cells { get; private set; }
         public Columns Columns { get; private set; }
 
-        internal CellData GetCell(int row, int column, bool create)
+        internal CellData GetCell(int row, int column)
         {
             long key = ((long)row << 20) | (uint)column;
             CellData cell;
-            if (!_cells.TryGetValue(key, out cell) && create)
+            if (!_cells.TryGetValue(key, out cell))
             {
                 cell = new CellData(row, column);
                 _cells.Add(key, cell);
@@ -105,7 +89,7 @@ namespace Telerik.Windows.Documents.Spreadsheet.Model
         }
     }
 
-    /// <summary>What a cell holds: its value as text, whether it is a number, its format and boldness.</summary>
+    /// <summary>What a cell holds: its value as text, its format and boldness.</summary>
     internal class CellData
     {
         public CellData(int row, int column)
@@ -117,7 +101,6 @@ namespace Telerik.Windows.Documents.Spreadsheet.Model
         public int Row { get; private set; }
         public int Column { get; private set; }
         public string Text { get; set; }
-        public bool IsNumber { get; set; }
         public bool IsBold { get; set; }
         public CellValueFormat Format { get; set; }
     }
@@ -145,59 +128,36 @@ namespace Telerik.Windows.Documents.Spreadsheet.Model
 
         internal CellSelection(Worksheet worksheet, int row, int column)
         {
-            if (row < 0 || column < 0)
-            {
-                throw new ArgumentOutOfRangeException(row < 0 ? "row" : "column");
-            }
             _worksheet = worksheet;
             _row = row;
             _column = column;
         }
 
-        /// <summary>
-        /// Sets the value from text: under the text format ("@") it stays text; otherwise text that
-        /// reads as a number becomes a number.
-        /// </summary>
+        /// <summary>Sets the value as text (the export gives every cell the text format "@").</summary>
         public void SetValue(string value)
         {
-            var cell = _worksheet.GetCell(_row, _column, true);
-            cell.Text = value ?? string.Empty;
-            double number = 0;
-            cell.IsNumber = (cell.Format == null || !cell.Format.IsText)
-                && double.TryParse(cell.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out number);
-            if (cell.IsNumber)
-            {
-                cell.Text = number.ToString("R", CultureInfo.InvariantCulture);
-            }
+            _worksheet.GetCell(_row, _column).Text = value ?? string.Empty;
         }
 
         public void SetIsBold(bool value)
         {
-            _worksheet.GetCell(_row, _column, true).IsBold = value;
+            _worksheet.GetCell(_row, _column).IsBold = value;
         }
 
         public void SetFormat(CellValueFormat value)
         {
-            _worksheet.GetCell(_row, _column, true).Format = value;
+            _worksheet.GetCell(_row, _column).Format = value;
         }
     }
 
     public class CellValueFormat
     {
-        public static readonly CellValueFormat GeneralFormat = new CellValueFormat("General");
-
         public CellValueFormat(string formatString)
         {
-            FormatString = formatString ?? "General";
+            FormatString = formatString;
         }
 
         public string FormatString { get; private set; }
-
-        /// <summary>"@": values are shown as entered text.</summary>
-        internal bool IsText
-        {
-            get { return FormatString == "@"; }
-        }
     }
 
     public class Columns
@@ -228,17 +188,13 @@ namespace Telerik.Windows.Documents.Spreadsheet.Model
 
         internal ColumnSelection(Worksheet worksheet, int column)
         {
-            if (column < 0)
-            {
-                throw new ArgumentOutOfRangeException("column");
-            }
             _worksheet = worksheet;
             _column = column;
         }
 
         public RangePropertyValue<ColumnWidth> GetWidth()
         {
-            return new RangePropertyValue<ColumnWidth>(false, _worksheet.GetColumnWidth(_column));
+            return new RangePropertyValue<ColumnWidth>(_worksheet.GetColumnWidth(_column));
         }
 
         public void SetWidth(ColumnWidth value)
@@ -275,29 +231,25 @@ namespace Telerik.Windows.Documents.Spreadsheet.Model
         }
     }
 
-    /// <summary>A column width in device-independent pixels; IsCustom when set by hand rather than fitted.</summary>
+    /// <summary>A column width in device-independent pixels (the export writes every width as custom).</summary>
     public class ColumnWidth
     {
         public ColumnWidth(double value, bool isCustom)
         {
             Value = value;
-            IsCustom = isCustom;
         }
 
         public double Value { get; private set; }
-        public bool IsCustom { get; private set; }
     }
 
-    /// <summary>The value of a property over a range; IsIndeterminate when its cells differ.</summary>
+    /// <summary>The value of a property over a range.</summary>
     public class RangePropertyValue<T>
     {
-        public RangePropertyValue(bool isIndeterminate, T value)
+        public RangePropertyValue(T value)
         {
-            IsIndeterminate = isIndeterminate;
             Value = value;
         }
 
-        public bool IsIndeterminate { get; private set; }
         public T Value { get; private set; }
     }
 }

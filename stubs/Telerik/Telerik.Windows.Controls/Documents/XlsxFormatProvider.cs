@@ -14,37 +14,16 @@ using CellValueFormat = Telerik.Windows.Documents.Spreadsheet.Model.CellValueFor
 using OpenXmlWorkbook = DocumentFormat.OpenXml.Spreadsheet.Workbook;
 using OpenXmlWorksheet = DocumentFormat.OpenXml.Spreadsheet.Worksheet;
 
-namespace Telerik.Windows.Documents.Spreadsheet.FormatProviders
-{
-    public interface IWorkbookFormatProvider
-    {
-        void Export(Workbook workbook, Stream output);
-    }
-}
-
 namespace Telerik.Windows.Documents.Spreadsheet.FormatProviders.OpenXml.Xlsx
 {
-    public class XlsxFormatProvider : IWorkbookFormatProvider
+    public class XlsxFormatProvider
     {
-        /// <summary>Excel's built-in number formats by format string; others get ids from 164 on.</summary>
-        private static readonly Dictionary<string, uint> BuiltInFormats = new Dictionary<string, uint>
-        {
-            { "General", 0 }, { "0", 1 }, { "0.00", 2 }, { "#,##0", 3 }, { "#,##0.00", 4 },
-            { "0%", 9 }, { "0.00%", 10 }, { "@", 49 }
-        };
+        /// <summary>Excel's built-in number format id of the text format "@".</summary>
+        private const uint TextFormatId = 49;
 
         /// <summary>Writes the workbook to the stream as an .xlsx package; the stream is left open.</summary>
         public void Export(Workbook workbook, Stream output)
         {
-            if (workbook == null)
-            {
-                throw new ArgumentNullException("workbook");
-            }
-            if (output == null)
-            {
-                throw new ArgumentNullException("output");
-            }
-
             using (var document = SpreadsheetDocument.Create(output, SpreadsheetDocumentType.Workbook))
             {
                 var workbookPart = document.AddWorkbookPart();
@@ -55,9 +34,8 @@ namespace Telerik.Windows.Documents.Spreadsheet.FormatProviders.OpenXml.Xlsx
                 var sharedStrings = new List<string>();
                 var sharedStringIndex = new Dictionary<string, int>();
 
-                var worksheets = workbook.Worksheets.Count > 0 ? workbook.Worksheets.ToList() : new List<Worksheet> { workbook.Worksheets.Add() };
                 uint sheetId = 1;
-                foreach (var worksheet in worksheets)
+                foreach (var worksheet in workbook.Worksheets)
                 {
                     var worksheetPart = workbookPart.AddNewPart<WorksheetPart>();
                     worksheetPart.Worksheet = buildWorksheet(worksheet, styles, sharedStrings, sharedStringIndex);
@@ -120,23 +98,15 @@ namespace Telerik.Windows.Documents.Spreadsheet.FormatProviders.OpenXml.Xlsx
                     }
                     if (cellData.Text != null)
                     {
-                        if (cellData.IsNumber)
+                        int index;
+                        if (!sharedStringIndex.TryGetValue(cellData.Text, out index))
                         {
-                            cell.DataType = CellValues.Number;
-                            cell.CellValue = new CellValue(cellData.Text);
+                            index = sharedStrings.Count;
+                            sharedStrings.Add(cellData.Text);
+                            sharedStringIndex.Add(cellData.Text, index);
                         }
-                        else
-                        {
-                            int index;
-                            if (!sharedStringIndex.TryGetValue(cellData.Text, out index))
-                            {
-                                index = sharedStrings.Count;
-                                sharedStrings.Add(cellData.Text);
-                                sharedStringIndex.Add(cellData.Text, index);
-                            }
-                            cell.DataType = CellValues.SharedString;
-                            cell.CellValue = new CellValue(index.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                        }
+                        cell.DataType = CellValues.SharedString;
+                        cell.CellValue = new CellValue(index.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     }
                     row.AppendChild(cell);
                 }
@@ -167,11 +137,10 @@ namespace Telerik.Windows.Documents.Spreadsheet.FormatProviders.OpenXml.Xlsx
             return name;
         }
 
-        /// <summary>The cell formats (boldness and number format) used, index 0 being the default.</summary>
+        /// <summary>The cell formats (boldness and number format: General or text) used, index 0 being the default.</summary>
         private class StyleTable
         {
             private readonly List<System.Tuple<bool, uint>> _formats = new List<System.Tuple<bool, uint>> { System.Tuple.Create(false, 0u) };
-            private readonly Dictionary<string, uint> _customNumberFormats = new Dictionary<string, uint>();
 
             public uint IndexOf(bool bold, CellValueFormat format)
             {
@@ -188,32 +157,12 @@ namespace Telerik.Windows.Documents.Spreadsheet.FormatProviders.OpenXml.Xlsx
 
             private uint numberFormatIdOf(CellValueFormat format)
             {
-                if (format == null)
-                {
-                    return 0;
-                }
-                uint id;
-                if (BuiltInFormats.TryGetValue(format.FormatString, out id))
-                {
-                    return id;
-                }
-                if (!_customNumberFormats.TryGetValue(format.FormatString, out id))
-                {
-                    id = 164 + (uint)_customNumberFormats.Count;
-                    _customNumberFormats.Add(format.FormatString, id);
-                }
-                return id;
+                return format != null && format.FormatString == "@" ? TextFormatId : 0;
             }
 
             public Stylesheet ToStylesheet()
             {
                 var stylesheet = new Stylesheet();
-                if (_customNumberFormats.Count > 0)
-                {
-                    stylesheet.AppendChild(new NumberingFormats(_customNumberFormats.Select(p =>
-                        new NumberingFormat { NumberFormatId = p.Value, FormatCode = p.Key }))
-                    { Count = (uint)_customNumberFormats.Count });
-                }
                 stylesheet.AppendChild(new Fonts(
                     new Font(new FontSize { Val = 11 }, new FontName { Val = "Calibri" }),
                     new Font(new Bold(), new FontSize { Val = 11 }, new FontName { Val = "Calibri" }))

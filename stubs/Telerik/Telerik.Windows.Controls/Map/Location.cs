@@ -1,7 +1,6 @@
 // Stand-in for Telerik UI for WPF (not served): Telerik.Windows.Controls.Map.Location, a geographic point.
 // Plain struct of doubles (no PresentationFramework field): domain types hold it and tests load it under Mono.
 using System;
-using System.Globalization;
 using System.Windows;
 
 namespace Telerik.Windows.Controls.Map
@@ -55,21 +54,6 @@ namespace Telerik.Windows.Controls.Map
         public override int GetHashCode()
         {
             return _latitude.GetHashCode() ^ (_longitude.GetHashCode() * 397);
-        }
-
-        public static bool operator ==(Location a, Location b)
-        {
-            return a.Equals(b);
-        }
-
-        public static bool operator !=(Location a, Location b)
-        {
-            return !a.Equals(b);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0},{1}", _latitude, _longitude);
         }
     }
 }

@@ -34,10 +34,5 @@ namespace Telerik.Windows.Controls.Map
             return location.Latitude <= _north && location.Latitude >= _south
                 && location.Longitude >= _west && location.Longitude <= _east;
         }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "N{0} S{1} W{2} E{3}", _north, _south, _west, _east);
-        }
     }
 }

@@ -45,13 +45,11 @@ namespace Telerik.Windows.Controls.Map
             MinZoomLevel = minZoomLevel;
             MaxZoomLevel = maxZoomLevel;
             TileWidth = tileWidth;
-            TileHeight = tileHeight;
         }
 
         internal int MinZoomLevel { get; private set; }
         internal int MaxZoomLevel { get; private set; }
         internal int TileWidth { get; private set; }
-        internal int TileHeight { get; private set; }
 
         /// <summary>The address of tile (x, y) at the given tile level, null when there is none.</summary>
         protected abstract Uri GetTile(int tileLevel, int tilePositionX, int tilePositionY);

@@ -39,13 +39,13 @@ namespace AlreTraServiceSystem.DomainModel
         public async Task<Result> AddVehiclesToGroup(int groupId, IEnumerable<int> vehicleIdList)
         {
             return await ServerAccess.Request("AddVehiclesToGroup",
-                new { GroupId = groupId, VehicleIds = vehicleIdList == null ? new List<int>() : vehicleIdList.ToList() });
+                new { GroupId = groupId, VehicleIds = vehicleIdList.ToList() });
         }
 
         public async Task<Result> RemoveVehiclesFromGroup(int groupId, IEnumerable<int> vehicleIdList)
         {
             return await ServerAccess.Request("RemoveVehiclesFromGroup",
-                new { GroupId = groupId, VehicleIds = vehicleIdList == null ? new List<int>() : vehicleIdList.ToList() });
+                new { GroupId = groupId, VehicleIds = vehicleIdList.ToList() });
         }
     }
 }

@@ -13,9 +13,6 @@ namespace AlreTraServiceSystem.DomainModel
     {
         public static readonly LocationReportStore Instance = new LocationReportStore();
 
-        private readonly object _sync = new object();
-        private Server _subscribedServer;
-
         private LocationReportStore() { }
 
         private class LastLocationAnswer
@@ -66,16 +63,8 @@ namespace AlreTraServiceSystem.DomainModel
         public async Task<Result> SubscribeVehicles()
         {
             var server = ServerAccess.Server;
-            lock (_sync)
-            {
-                if (_subscribedServer != server)
-                {
-                    if (_subscribedServer != null)
-                        _subscribedServer.ConnectionChanged -= resubscribe;
-                    server.ConnectionChanged += resubscribe;
-                    _subscribedServer = server;
-                }
-            }
+            server.ConnectionChanged -= resubscribe;
+            server.ConnectionChanged += resubscribe;
             var result = await ServerAccess.Request("SubscribeVehicles", new { VehicleIds = (List<int>)null });
             if (!result.IsSuccessed)
                 Logger.Error("订阅车辆实时数据失败:" + result.ErrorMessage);
