@@ -86,13 +86,23 @@ namespace Telerik.Windows.Controls
     /// <summary>A column that shows a member of the item, given by DataMemberBinding.</summary>
     public abstract class GridViewBoundColumnBase : GridViewColumn
     {
-        public static readonly DependencyProperty DataMemberBindingProperty =
-            DependencyProperty.Register("DataMemberBinding", typeof(Binding), typeof(GridViewBoundColumnBase), new PropertyMetadata(null, onDataMemberBindingChanged));
+        private Binding _dataMemberBinding;
 
+        /// <summary>
+        /// A plain property, as in Telerik: were it a DependencyProperty, XAML would turn
+        /// DataMemberBinding="{Binding X}" into a binding of this property instead of storing the Binding.
+        /// </summary>
         public Binding DataMemberBinding
         {
-            get { return (Binding)GetValue(DataMemberBindingProperty); }
-            set { SetValue(DataMemberBindingProperty, value); }
+            get { return _dataMemberBinding; }
+            set
+            {
+                _dataMemberBinding = value;
+                if (DataControl != null)
+                {
+                    DataControl.OnColumnChanged(this);
+                }
+            }
         }
 
         public override string UniqueName
@@ -225,15 +235,6 @@ namespace Telerik.Windows.Controls
                 type = property.PropertyType;
             }
             return type;
-        }
-
-        private static void onDataMemberBindingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var column = (GridViewColumn)d;
-            if (column.DataControl != null)
-            {
-                column.DataControl.OnColumnChanged(column);
-            }
         }
     }
 
