@@ -192,7 +192,7 @@ namespace Telerik.Windows.Controls
             {
                 return null;
             }
-            Type type = typeAlongPath(elementType(DataControl.ItemsSource), MemberPath);
+            Type type = typeAlongPath(elementType(DataControl.SourceItems), MemberPath);
             if (type == null)
             {
                 object first = DataControl.Items.Count > 0 ? DataControl.Items[0] : null;

@@ -4,6 +4,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
@@ -27,6 +29,25 @@ namespace Telerik.Windows.Controls.GridView
         private readonly GroupDescriptorCollection _groupDescriptors = new GroupDescriptorCollection();
         private readonly Dictionary<Type, Func<object, bool>> _filters = new Dictionary<Type, Func<object, bool>>();
         private readonly System.Windows.Controls.GridView _view = new System.Windows.Controls.GridView();
+        private bool _viewMoving;
+
+        static GridViewDataControl()
+        {
+            // The grid filters a view of its own, as Telerik's does: Items.Filter on a plain list would
+            // filter the list's default view, which every other control showing that list shares.
+            ItemsSourceProperty.OverrideMetadata(typeof(GridViewDataControl), new FrameworkPropertyMetadata(null, null, coerceItemsSource));
+        }
+
+        /// <summary>A list gets a view of the grid's own; the same list again keeps it (the rows and selection stay).</summary>
+        private static object coerceItemsSource(DependencyObject d, object value)
+        {
+            if (!(value is IList) || value is ICollectionView)
+            {
+                return value;
+            }
+            var current = ((GridViewDataControl)d).ItemsSource as OwnView;
+            return current != null && current.SourceCollection == value ? current : new OwnView((IList)value);
+        }
 
         public GridViewDataControl()
         {
@@ -34,7 +55,20 @@ namespace Telerik.Windows.Controls.GridView
             _columns.CollectionChanged += (s, e) => rebuildView();
             _filterDescriptors.CollectionChanged += (s, e) => applyFilter();
             _filterDescriptors.ItemChanged += (s, e) => applyFilter();
+            _view.Columns.CollectionChanged += onViewColumnsChanged;
+            // An own view starts current on its first item; that must not select it.
+            IsSynchronizedWithCurrentItem = false;
             View = _view;
+        }
+
+        /// <summary>The items as bound (ItemsSource holds the grid's own view of them).</summary>
+        internal IEnumerable SourceItems
+        {
+            get
+            {
+                var view = ItemsSource as CollectionView;
+                return view != null ? view.SourceCollection : ItemsSource;
+            }
         }
 
         public GridViewColumnCollection Columns
@@ -114,7 +148,7 @@ namespace Telerik.Windows.Controls.GridView
             {
                 return new object[0];
             }
-            IEnumerable source = filter ? (IEnumerable)Items : (ItemsSource ?? Items.SourceCollection);
+            IEnumerable source = filter ? (IEnumerable)Items : (SourceItems ?? Items.SourceCollection);
             var values = source.Cast<object>().Select(bound.GetValueForItem).Distinct().ToList();
             var types = values.Where(v => v != null).Select(v => v.GetType()).Distinct().ToList();
             if (types.Count == 1 && typeof(IComparable).IsAssignableFrom(types[0]))
@@ -137,6 +171,12 @@ namespace Telerik.Windows.Controls.GridView
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
             base.OnItemsSourceChanged(oldValue, newValue);
+            var ownView = oldValue as OwnView;
+            if (ownView != null)
+            {
+                // The view made for the old list no longer listens to it.
+                ownView.DetachFromSourceCollection();
+            }
             // The new items get the grid's filters (a grid with none leaves the view as it is).
             if (_filterDescriptors.Count > 0)
             {
@@ -150,8 +190,32 @@ namespace Telerik.Windows.Controls.GridView
             rebuildView();
         }
 
+        /// <summary>A column the user dragged elsewhere takes that place as its DisplayIndex (what the saved layout keeps).</summary>
+        private void onViewColumnsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action != NotifyCollectionChangedAction.Move)
+            {
+                return;
+            }
+            var shown = _columns.InDisplayOrder.Where(c => c.IsVisible).ToList();
+            _viewMoving = true;
+            try
+            {
+                shown[e.OldStartingIndex].DisplayIndex = shown[e.NewStartingIndex].DisplayIndex;
+            }
+            finally
+            {
+                _viewMoving = false;
+            }
+        }
+
         private void rebuildView()
         {
+            if (_viewMoving)
+            {
+                // The view already shows the new order.
+                return;
+            }
             _view.Columns.Clear();
             foreach (var column in _columns.InDisplayOrder.Where(c => c.IsVisible))
             {
@@ -205,6 +269,15 @@ namespace Telerik.Windows.Controls.GridView
             var lambda = Expression.Lambda<Func<object, bool>>(
                 Expression.Invoke(Expression.Lambda(body, parameter), Expression.Convert(instance, type)), instance);
             return lambda.Compile();
+        }
+    }
+
+    /// <summary>The view a grid makes of a list bound to it.</summary>
+    internal sealed class OwnView : ListCollectionView
+    {
+        public OwnView(IList list)
+            : base(list)
+        {
         }
     }
 

@@ -122,7 +122,8 @@ namespace Telerik.Windows.Controls
                 }
             }
             ZoomLevel = Math.Max(MinZoomLevel, Math.Min(MaxZoomLevel, zoom));
-            Center = reference.LogicalToGeographic(new Point((northWest.X + southEast.X) / 2, (northWest.Y + southEast.Y) / 2));
+            // SetCurrentValue: a view the map takes itself keeps a OneWay binding of Center (SetValue would drop it).
+            SetCurrentValue(CenterProperty, reference.LogicalToGeographic(new Point((northWest.X + southEast.X) / 2, (northWest.Y + southEast.Y) / 2)));
         }
 
         /// <summary>The location under a point given in pixels relative to the map.</summary>
@@ -174,8 +175,8 @@ namespace Telerik.Windows.Controls
             {
                 Vector moved = e.GetPosition(this) - _dragStart.Value;
                 double worldSize = WorldSize;
-                Center = SpatialReference.LogicalToGeographic(new Point(_dragStartLogicalCenter.X - moved.X / worldSize,
-                                                                        _dragStartLogicalCenter.Y - moved.Y / worldSize));
+                SetCurrentValue(CenterProperty, SpatialReference.LogicalToGeographic(new Point(_dragStartLogicalCenter.X - moved.X / worldSize,
+                                                                                               _dragStartLogicalCenter.Y - moved.Y / worldSize)));
             }
         }
 
