@@ -131,6 +131,8 @@ namespace EvdaVo.ViewModels
         public async void ViewLoaded(LoginView view)
         {
             _view = view;
+            // Shutdown is explicit: closing this window without a login ends the program.
+            _view.Closed += exitOnClose;
 
             await checkUpdate();
             // The list is ordered newest login first, so the most recent user is preselected. This
@@ -203,8 +205,14 @@ namespace EvdaVo.ViewModels
             LocationReportStore.Instance.SubscribeVehicles();
 
             IsBusy = false;
+            _view.Closed -= exitOnClose;
             _view.Close();
             showMainWindow();
+        }
+
+        private void exitOnClose(object sender, EventArgs e)
+        {
+            System.Windows.Application.Current.Shutdown();
         }
 
         private async void showMainWindow()
@@ -253,15 +261,19 @@ namespace EvdaVo.ViewModels
                         // The updater gets a single comma-separated argument: the update URL, the
                         // executable name, then the version.
                         System.Diagnostics.Process.Start(updateFileFullPath, UpdateHelper.UpdateFileURL + ",EvdaVo.exe,"+UpdateHelper.Version);
+                        // Only a started updater ends the program; otherwise the error is logged
+                        // and login goes on.
+                        System.Windows.Application.Current.Shutdown();
+                    }
+                    else
+                    {
+                        Logger.Error("更新错误，未找到更新程序:" + updateFileFullPath);
                     }
                 }
                 catch (Exception ex)
                 {
                     Logger.Error("更新错误，错误消息:" + ex.Message);
                 }
-                // Shutdown happens whenever the update check succeeds, whether or not the updater
-                // was found or started.
-                System.Windows.Application.Current.Shutdown();  
             }
             else
             {
