@@ -12,12 +12,12 @@ namespace Telerik.Windows.Controls.Map
         /// <summary>Where an element of a layer is shown; set on the element or on the root of an item's template.</summary>
         public static readonly DependencyProperty LocationProperty =
             DependencyProperty.RegisterAttached("Location", typeof(Location), typeof(MapLayer),
-                new FrameworkPropertyMetadata(Location.Empty, onLayoutPropertyChanged));
+                new FrameworkPropertyMetadata(Location.Empty, OnLayoutPropertyChanged));
 
         /// <summary>Which point of the element lies on its location, as fractions of its size (0,0 is its top left corner).</summary>
         public static readonly DependencyProperty HotSpotProperty =
             DependencyProperty.RegisterAttached("HotSpot", typeof(Point), typeof(MapLayer),
-                new FrameworkPropertyMetadata(new Point(0, 0), onLayoutPropertyChanged));
+                new FrameworkPropertyMetadata(new Point(0, 0), OnLayoutPropertyChanged));
 
         private RadMap _map;
 
@@ -113,7 +113,7 @@ namespace Telerik.Windows.Controls.Map
             return null;
         }
 
-        private static void onLayoutPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        internal static void OnLayoutPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var element = d as UIElement;
             while (element != null && !(element is MapLayerPanel))
@@ -127,7 +127,7 @@ namespace Telerik.Windows.Controls.Map
         }
     }
 
-    /// <summary>Lays each child of a layer at the map point of its location.</summary>
+    /// <summary>Lays each child of a layer at the map point of its location (a MapLine from one location's point to the other's).</summary>
     public class MapLayerPanel : Panel
     {
         protected override Size MeasureOverride(Size availableSize)
@@ -145,6 +145,14 @@ namespace Telerik.Windows.Controls.Map
             var map = layer != null ? layer.Map : null;
             foreach (UIElement child in InternalChildren)
             {
+                MapLine line = child as MapLine ?? (VisualTreeHelper.GetChildrenCount(child) > 0 ? VisualTreeHelper.GetChild(child, 0) as MapLine : null);
+                if (line != null && map != null && !line.Point1.IsEmpty && !line.Point2.IsEmpty)
+                {
+                    // A line spans the layer, its ends drawn at the map points of its two locations.
+                    line.SetEnds(map.GetPoint(line.Point1), map.GetPoint(line.Point2));
+                    child.Arrange(new Rect(finalSize));
+                    continue;
+                }
                 Location location = locationOf(child);
                 if (map == null || location.IsEmpty)
                 {
