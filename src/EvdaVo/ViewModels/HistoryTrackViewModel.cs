@@ -99,6 +99,11 @@ namespace EvdaVo.ViewModels
         /// </summary>
         private bool _isPlaying = false;
 
+        /// <summary>
+        /// 轨迹播放次数,每次播放加一,被后一次播放取代的播放即停止
+        /// </summary>
+        private int _playCount = 0;
+
         #endregion
 
         #region 构造
@@ -197,14 +202,15 @@ namespace EvdaVo.ViewModels
         {
             _grid = grid;
             _map = map;
-            // Every list, including the drawn stands and lines, is cleared before the new query.
-            // _playIndex is not reset, so Play restarts from zero only when the index exceeds the
-            // new count.
+            // Every list, including the drawn stands and lines, is cleared before the new query,
+            // and a replay in progress stops: the next Play starts the new track from its first stand.
             _historyTrackList.Clear();
             _normalStandList.Clear();
             _parkingStandList.Clear();
             _onMapStandList.Clear();
             _onMapLineList.Clear();
+            _playIndex = 0;
+            IsPlaying = false;
             Message = "正在查询历史轨迹……";
             Stopwatch sw = new Stopwatch();
             sw.Start();
@@ -372,6 +378,7 @@ namespace EvdaVo.ViewModels
         public async void Play()
         {
             IsPlaying = true;
+            int play = ++_playCount;
             // After a full replay the index sits past the end. Pressing Play again restarts from
             // the first stand and clears what was drawn. A paused replay keeps its index and drawn
             // items and resumes where it stopped.
@@ -381,14 +388,17 @@ namespace EvdaVo.ViewModels
                 _onMapStandList.Clear();
                 _onMapLineList.Clear();
             }
-            // IsPlaying is checked each cycle, so Pause takes effect only after the current delay
-            // finishes. At most one more stand is added after pausing.
+            // Pause and Query clear IsPlaying, and a later Play takes a new count. A replay that wakes
+            // from its delay to find either ends there without adding a stand, so one replay runs at
+            // a time.
             while (IsPlaying && _playIndex <= _historyTrackList.Count() - 1)
             {
                 // Delay shrinks by 60 ms per speed step: speed 1 gives 570 ms, the default 8 gives
                 // 150 ms, and speed 9 gives 90 ms. A speed of 10 or more makes the delay zero or
                 // negative, so the usable range depends on what the view allows.
                 await Util.Delay(570 - 60 * (_playSpeed-1));
+                if (!IsPlaying || play != _playCount)
+                { return; }
                 var next = _historyTrackList[_playIndex];
                 _onMapStandList.Add(next);
                 if (_playIndex > 0)
