@@ -127,7 +127,6 @@ public class Seed
     public List<Group> Groups { get; set; } = new List<Group>();
     /// <summary>History reports; each vehicle's latest one is its last position.</summary>
     public List<LocationReport> Reports { get; set; } = new List<LocationReport>();
-    public List<ParkingReport> Parkings { get; set; } = new List<ParkingReport>();
     public List<Alarm> Alarms { get; set; } = new List<Alarm>();
     public List<OperateHistory> OperateHistories { get; set; } = new List<OperateHistory>();
 }

@@ -229,6 +229,10 @@ public class VehicleService
         return null;
     }
 
+    /// <summary>
+    /// The vehicle's reports of the range, and its parkings found in them: each run of two or more
+    /// consecutive reports at speed 0 and one place, from its first report's time to its last's.
+    /// </summary>
     private JToken HistoryTrack(JToken data)
     {
         var vehicleId = Required<int>(data, "VehicleId");
@@ -237,11 +241,22 @@ public class VehicleService
         var reports = _state.Reports
             .Where(r => r.VehicleId == vehicleId && r.ReportTime >= begin && r.ReportTime <= end)
             .OrderBy(r => r.ReportTime).ToList();
-        var parkings = _state.Parkings
-            .Where(p => p.LocationReport != null && p.LocationReport.VehicleId == vehicleId && p.EndTime >= begin && p.BeginTime <= end)
-            .OrderBy(p => p.BeginTime).ToList();
+        var parkings = new List<ParkingReport>();
+        for (int first = 0, last; first < reports.Count; first = last + 1)
+        {
+            last = first;
+            while (last + 1 < reports.Count && IsSameStop(reports[first], reports[last + 1]))
+                last++;
+            if (last > first)
+                parkings.Add(new ParkingReport { LocationReport = reports[first], BeginTime = reports[first].ReportTime, EndTime = reports[last].ReportTime });
+        }
         return ToToken(new { Reports = reports, Parkings = parkings });
     }
+
+    /// <summary>Whether two reports are both at speed 0 and at one place.</summary>
+    private static bool IsSameStop(LocationReport a, LocationReport b) =>
+        a.VehicleLocation.Speed == 0 && b.VehicleLocation.Speed == 0
+        && a.VehicleLocation.Latitude == b.VehicleLocation.Latitude && a.VehicleLocation.Longitude == b.VehicleLocation.Longitude;
 
     private JToken HistoryAlarm(JToken data)
     {

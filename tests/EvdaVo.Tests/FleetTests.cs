@@ -147,16 +147,23 @@ namespace EvdaVo.Tests
         }
 
         [Fact]
-        public async Task A_history_track_covers_only_the_range_asked()
+        public async Task A_history_track_covers_only_the_range_asked_and_its_parkings_are_found_in_it()
         {
             var day = new DateTime(2024, 5, 20);
-            var result = await VehicleManager.Instance.GetHistoryTrack(1, day.AddHours(8).AddMinutes(10), day.AddHours(8).AddMinutes(22));
+            // Moving reports, then the first of two stopped at one place (08:25; 08:30 is past the range): no parking.
+            var result = await VehicleManager.Instance.GetHistoryTrack(1, day.AddHours(8).AddMinutes(10), day.AddHours(8).AddMinutes(27));
 
             Assert.True(result.IsSuccessed, result.ErrorMessage);
-            Assert.Equal(new[] { "08:10", "08:15", "08:20" }, result.Value.Item1.Select(r => r.ReportTime.ToString("HH:mm")));
+            Assert.Equal(new[] { "08:10", "08:15", "08:20", "08:25" }, result.Value.Item1.Select(r => r.ReportTime.ToString("HH:mm")));
             Assert.All(result.Value.Item1, r => Assert.Equal(1, r.VehicleId));
+            Assert.Empty(result.Value.Item2);
+
+            // Both stopped reports in the range: one parking from the first to the last (08:20 was there moving).
+            result = await VehicleManager.Instance.GetHistoryTrack(1, day.AddHours(8).AddMinutes(10), day.AddHours(8).AddMinutes(40));
             var parking = Assert.Single(result.Value.Item2);
-            Assert.Equal(day.AddHours(8).AddMinutes(20), parking.BeginTime);
+            Assert.Equal(day.AddHours(8).AddMinutes(25), parking.BeginTime);
+            Assert.Equal(day.AddHours(8).AddMinutes(30), parking.EndTime);
+            Assert.Equal(parking.BeginTime, parking.LocationReport.ReportTime);
         }
 
         private class ChangeRecorder : IHandle<VehiclesChangedMessage>
