@@ -398,7 +398,9 @@ namespace EvdaVo.ViewModels
                 // negative, so the usable range depends on what the view allows.
                 await Util.Delay(570 - 60 * (_playSpeed-1));
                 if (!IsPlaying || play != _playCount)
-                { return; }
+                {
+                    return;
+                }
                 var next = _historyTrackList[_playIndex];
                 _onMapStandList.Add(next);
                 if (_playIndex > 0)
