@@ -30,8 +30,8 @@ namespace Attach
             // Each change of SelectRow adds another handler; none is ever removed.
             gridView.MouseRightButtonDown += (sender, eAgrs) =>
             {
-                // With more than two rows selected, the right-click leaves the selection as it is.
-                if (gridView.SelectedItems.Count > 2)
+                // With more than one row selected, the right-click leaves the selection as it is.
+                if (gridView.SelectedItems.Count > 1)
                     return;
 
                 // If the click source is not a FrameworkElement, the resulting exception is

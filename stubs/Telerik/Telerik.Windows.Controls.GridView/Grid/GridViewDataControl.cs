@@ -11,6 +11,7 @@ using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 using Expression = System.Linq.Expressions.Expression;
 using Telerik.Windows.Data;
 
@@ -284,5 +285,9 @@ namespace Telerik.Windows.Controls.GridView
     /// <summary>The row that shows one item of a grid.</summary>
     public class GridViewRow : ListViewItem
     {
+        /// <summary>A right-click is left to the grid (a list item would select itself and mark it handled).</summary>
+        protected override void OnMouseRightButtonDown(MouseButtonEventArgs e)
+        {
+        }
     }
 }
