@@ -103,7 +103,7 @@ namespace Controls
         /// <returns></returns>
         private ExportMetaData prepareMetaDataByWholeInfo(RadGridView gridView)
         {
-            List<GridViewColumn> columns = gridView.Columns.Cast<GridViewColumn>().Where(c => canExport(c)).ToList();
+            List<GridViewColumn> columns = gridView.Columns.Cast<GridViewColumn>().Where(c => canExport(c)).OrderBy(c => c.DisplayIndex).ToList();
             // One extra row for the header. Example: 50 items give 51 rows, row 0 headers and rows
             // 1 to 50 item values.
             int rowCount = gridView.Items.Count + 1;
