@@ -1,6 +1,7 @@
 // Stand-in for Telerik UI for WPF (not served): Telerik.Windows.Controls.RadMap, a tiled Web Mercator map.
 // Its items are the layers (MapLayer). What it shows is fixed by Center, ZoomLevel and its actual size:
-// at zoom level z the world is 256 * 2^z pixels wide. Dragging with the left button pans, the wheel zooms.
+// at zoom level z the world is 256 * 2^z pixels wide. Dragging with the left button pans, the wheel zooms
+// toward the point under the pointer.
 using System;
 using System.Collections.Specialized;
 using System.Linq;
@@ -190,7 +191,11 @@ namespace Telerik.Windows.Controls
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {
             base.OnMouseWheel(e);
+            // Zooms toward the point under the pointer: the location there stays under it, so Center moves.
+            Vector offset = e.GetPosition(this) - new Point(ActualWidth / 2, ActualHeight / 2);
+            Point under = SpatialReference.GeographicToLogical(Center) + offset / WorldSize;
             ZoomLevel += e.Delta > 0 ? 1 : -1;
+            SetCurrentValue(CenterProperty, SpatialReference.LogicalToGeographic(under - offset / WorldSize));
             e.Handled = true;
         }
 
