@@ -58,8 +58,8 @@ namespace Controls
 				return;
 			}
 
-			// Reloading keeps the existing adorner, so the check stops a second selection overlay
-			// being added.
+			// Reloading keeps an existing adorner the vehicle still has, so the check stops a second
+			// overlay being added, and removes one it lost while unloaded (no PropertyChanged reached it).
 			var adorner = layer.GetAdorners(this) == null ? null : layer.GetAdorners(this).FirstOrDefault(
 				    a =>  a is SelectedAdorner);
 			if (_vehicle.IsSelected && adorner == null)
@@ -67,6 +67,8 @@ namespace Controls
 					
 					layer.Add(new SelectedAdorner(this, new Selected()));
 			}
+			else if (!_vehicle.IsSelected && adorner != null)
+				layer.Remove(adorner);
 			
 			adorner = layer.GetAdorners(this) == null ? null : layer.GetAdorners(this).FirstOrDefault(
 			    a =>  a is InfoWindowAdorner);
@@ -74,6 +76,8 @@ namespace Controls
 			{
 				layer.Add(new InfoWindowAdorner(this, new InfoWindow(_vehicle)));	
 			}
+			else if (!_vehicle.ShowInfoWindow && adorner != null)
+				layer.Remove(adorner);
 		}
 		
 		void _vehicle_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
