@@ -12,10 +12,10 @@
 //   GetHistoryTrack {VehicleId, BeginTime, EndTime} -> {Reports, Parkings}
 //   GetHistoryAlarm {VehicleId (-1: all), BeginTime, EndTime, AlarmTypes (null: all)} -> [Alarm]
 //   SubscribeVehicles {VehicleIds}: this client gets LocationReport, OnlineStatus, Alarm pushes
-//   Report {VehicleId, Latitude, Longitude, Mileage, AlarmType?}: a terminal's report (made now);
-//     kept for history, pushed to subscribers (with OnlineStatus when the vehicle comes online, and
-//     Alarm when it carries an alarm type); when the terminal's connection closes its vehicles go
-//     offline.
+//   Report {VehicleId, Latitude, Longitude, Speed, Direction, PositionMode, Mileage, AlarmType?}: a
+//     terminal's report (made now); kept for history, pushed to subscribers (with OnlineStatus when
+//     the vehicle comes online, and Alarm when it carries an alarm type); when the terminal's
+//     connection closes its vehicles go offline.
 //   AddVehicle {VehicleBase} -> VehicleBase (with a new VehicleId);  DeleteVehicle {VehicleIds}:
 //     fleet changes, pushed to every client as VehiclesChanged {VehicleIdList, ChangeType: Add|Delete}.
 using Newtonsoft.Json.Linq;
@@ -270,10 +270,13 @@ public class VehicleService
             VehicleId = vehicleId,
             ReportTime = DateTime.Now,
             Mileage = Required<double>(data, "Mileage"),
+            PositionMode = Required<string>(data, "PositionMode"),
             VehicleLocation = new VehicleLocation
             {
                 Latitude = Required<double>(data, "Latitude"),
                 Longitude = Required<double>(data, "Longitude"),
+                Speed = Required<double>(data, "Speed"),
+                Direction = Required<double>(data, "Direction"),
             },
             VehicleStatus = new VehicleStatus { Positioned = true },
         };

@@ -53,6 +53,8 @@ namespace EvdaVo.Tests
 
                 var v1 = VehicleManager.Instance.GetVehicleById(1);
                 Assert.True(v1.HasAlarm);
+                // The alarm's report, now the vehicle's last, keeps the terminal's position mode.
+                Assert.Equal("GPS", v1.LastReport.PositionMode);
                 Assert.Equal(AlarmType.OverSpeedAlarm.GetDisplayName(), v1.AlarmInfo);
 
                 // Picking an alarm shows its vehicle in the detail screen.

@@ -137,11 +137,13 @@ namespace EvdaVo.Tests
 
             using (var terminal = new RawClient(_fx.Port))
             {
-                await terminal.Report(3, 30.5, 104.5);
+                await terminal.Report(3, 30.5, 104.5, speed: 42.5, direction: 270, positionMode: "GPS");
                 Assert.True(await ServerFixture.WaitUntil(() => v3.IsOnline == true && v3.LastReport.VehicleLocation.Latitude == 30.5));
                 Assert.Equal(104.5, v3.LastReport.VehicleLocation.Longitude);
-                // A live report has no position mode: the last known one is kept.
-                Assert.Equal("LBS", v3.LastReport.PositionMode);
+                Assert.Equal(42.5, v3.LastReport.VehicleLocation.Speed);
+                Assert.Equal(270, v3.LastReport.VehicleLocation.Direction);
+                // The report's own position mode replaces the last known one.
+                Assert.Equal("GPS", v3.LastReport.PositionMode);
             }
             Assert.True(await ServerFixture.WaitUntil(() => v3.IsOnline == false));
         }

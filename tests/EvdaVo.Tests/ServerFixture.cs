@@ -225,10 +225,12 @@ namespace EvdaVo.Tests
             }
         }
 
-        /// <summary>A terminal's report of a vehicle's position, with an optional alarm.</summary>
-        public Task<JToken> Report(int vehicleId, double latitude, double longitude, string alarmType = null)
+        /// <summary>A terminal's report of a vehicle's position (60 km/h heading east by GPS unless told), with an optional alarm.</summary>
+        public Task<JToken> Report(int vehicleId, double latitude, double longitude, string alarmType = null,
+                                   double speed = 60, double direction = 90, string positionMode = "GPS")
         {
-            return Request("Report", new { VehicleId = vehicleId, Latitude = latitude, Longitude = longitude, Mileage = 100.0, AlarmType = alarmType });
+            return Request("Report", new { VehicleId = vehicleId, Latitude = latitude, Longitude = longitude, Speed = speed,
+                                           Direction = direction, PositionMode = positionMode, Mileage = 100.0, AlarmType = alarmType });
         }
 
         public void Dispose()

@@ -196,7 +196,7 @@ namespace EvdaVo.Models
                 return;
 
             //之所以从原来的Tracker获取，是因为在线的时候，positionMode是取不出来的，与在线状态同时到达。为了避免问题，这样处理
-            if (v.LastReport != null)
+            if (v.LastReport != null && report.PositionMode == null)
                 report.PositionMode = v.LastReport.PositionMode;
 
             v.LastReport = report;

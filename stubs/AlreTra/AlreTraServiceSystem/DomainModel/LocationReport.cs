@@ -16,7 +16,7 @@ namespace AlreTraServiceSystem.DomainModel
         /// <summary>总里程（公里）</summary>
         public double Mileage { get; set; }
 
-        /// <summary>定位方式（如 GPS、基站）；实时汇报不带它</summary>
+        /// <summary>定位方式（如 GPS、基站）</summary>
         public string PositionMode { get; set; }
 
         public VehicleLocation VehicleLocation { get; set; }
