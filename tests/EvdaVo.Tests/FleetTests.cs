@@ -70,6 +70,9 @@ namespace EvdaVo.Tests
             var group = Root.SubGroupList.Single(g => g.GroupName == "测试组");
             Assert.True(group.IsCustomized);
             Assert.NotNull(await ServerGroup(group.GroupId));
+            var v1 = VehicleManager.Instance.GetVehicleById(1);
+            _fx.Aggregator.Publish(new MoveToGroupMessage(new[] { v1 }, group.GroupId));
+            Assert.True(await ServerFixture.WaitUntil(() => group.VehicleList.Contains(v1)));
 
             // A name the server refuses adds nothing.
             var duplicate = await manager.AddCustomGroup("测试组");
@@ -84,6 +87,11 @@ namespace EvdaVo.Tests
             Assert.True(deleted.IsSuccessed, deleted.ErrorMessage);
             Assert.DoesNotContain(group, Root.SubGroupList);
             Assert.Null(await ServerGroup(group.GroupId));
+
+            // A deleted group takes no more moves: moving a vehicle it held out of it leaves it alone.
+            _fx.Aggregator.Publish(new MoveToGroupMessage(new[] { v1 }, 1));
+            Assert.Contains(v1, group.VehicleList);
+            Assert.True(await ServerFixture.WaitUntil(() => SubGroup(1).VehicleList.Contains(v1)));
 
             // Deleting a group that is gone fails and leaves the list as it is.
             int count = Root.SubGroupList.Count;

@@ -1,5 +1,6 @@
 using AlreTraCommon;
 using AlreTraServiceSystem.DomainModel;
+using Caliburn.Micro;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -89,6 +90,7 @@ namespace EvdaVo.Models
                 // If no subgroup has this id, vgroup is null and Remove simply returns false.
                 var vgroup = _vehicleGroupList.First().SubGroupList.FirstOrDefault(g => g.GroupId == groupId);
                 _vehicleGroupList.First().SubGroupList.Remove(vgroup);
+                IoC.Get<IEventAggregator>().Unsubscribe(vgroup); //删除的组不再处理消息
             }
 
             return result;
