@@ -39,6 +39,13 @@ namespace EvdaVo.Tests
             return groups.Value.FirstOrDefault(g => g.GroupId == groupId);
         }
 
+        /// <summary>The link is dropped only once login's background loads are in: a drop fails them for good.</summary>
+        private static Task<bool> LoginLoadsAreIn()
+        {
+            return ServerFixture.WaitUntil(() => VehicleManager.Instance.GetVehicleList()
+                .All(v => v.VehicleOwner != null && v.ServiceInfo != null && (v.VehicleBase.VehicleId > 3 || v.LastReport != null)));
+        }
+
         [Fact]
         public async Task Fleet_loads_at_login_then_owners_services_and_positions_follow()
         {
@@ -123,6 +130,34 @@ namespace EvdaVo.Tests
         }
 
         [Fact]
+        public async Task A_move_the_server_cannot_take_leaves_the_vehicle_in_its_group()
+        {
+            var v1 = VehicleManager.Instance.GetVehicleById(1);
+            var from = SubGroup(1);
+            Assert.Contains(v1, from.VehicleList);
+            Assert.True(await LoginLoadsAreIn());
+            int port = _fx.Port;
+            _fx.StopServer();
+            try
+            {
+                Assert.True(await ServerFixture.WaitUntil(() => !_fx.Server.Connected));
+                _fx.Aggregator.Publish(new MoveToGroupMessage(new[] { v1 }, 2));
+
+                // Both requests fail: the vehicle stays where it was, as the server keeps it.
+                Assert.True(await ServerFixture.WaitUntil(() => from.VehicleList.Contains(v1)));
+                Assert.DoesNotContain(v1, SubGroup(2).VehicleList);
+            }
+            finally
+            {
+                // The server starts again from its seed, where vehicle 1 is in group 1. An answer after
+                // the reconnect also means the live-data subscription, made again before it, is in.
+                _fx.StartServer(port);
+                Assert.True(await _fx.Server.Reconnect());
+                Assert.Contains(1, (await ServerGroup(1)).VehicleIdList);
+            }
+        }
+
+        [Fact]
         public async Task A_deleted_vehicle_leaves_the_fleet_and_its_groups()
         {
             var v4 = VehicleManager.Instance.GetVehicleById(4);
@@ -180,9 +215,7 @@ namespace EvdaVo.Tests
         [Fact]
         public async Task After_a_reconnect_the_status_bar_publishes_the_vehicles_added_and_deleted_meanwhile()
         {
-            // The link is dropped only once login's background loads are in: a drop fails them for good.
-            Assert.True(await ServerFixture.WaitUntil(() => VehicleManager.Instance.GetVehicleList()
-                .All(v => v.VehicleOwner != null && v.ServiceInfo != null && (v.VehicleBase.VehicleId > 3 || v.LastReport != null))));
+            Assert.True(await LoginLoadsAreIn());
             var statusBar = new StatusBarViewModel();
             Assert.Equal("已连接", statusBar.ConnectionStatus);
             statusBar.ViewLoaded();

@@ -83,6 +83,7 @@ namespace EvdaVo.Models
                 }
                 else
                 {
+                    removeList.ForEach(this.VehicleList.Add); //失败则放回组中
                     IoC.Get<IEventAggregator>().Publish($"从车组\"{this.GroupName}\"移除车辆失败：{result.ErrorMessage}");
                 }
             }
@@ -97,9 +98,9 @@ namespace EvdaVo.Models
             if (this.GroupId != message.DesGroupId)//移出。
             {
                 List<Vehicle> vList = new List<Vehicle>();
-                // Vehicles are dropped from the local list before the server call, so a rejected
-                // removal leaves them out of this group's list; only those actually present are
-                // sent to the server.
+                // Vehicles are dropped from the local list before the server call and put back if
+                // the server rejects the removal; only those actually present are sent to the
+                // server.
                 foreach (var v in message.VehicleList)
                 {
                     if (VehicleList.Remove(v))
