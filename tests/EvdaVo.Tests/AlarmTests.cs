@@ -101,6 +101,12 @@ namespace EvdaVo.Tests
                 Assert.Equal(first.AlarmSettingItemList.Count(), second.AlarmSettingItemList.Count());
                 Assert.All(second.AlarmSettingItemList, s =>
                     Assert.Equal(s.AlarmType == AlarmType.TireExceptionAlarm ? "False True" : "True False", s.IsMonitored + " " + s.PlayAudio));
+
+                // Loading again gives the file's settings, one per type, not a second set behind the first.
+                tire.PlayAudio = false;
+                first.LoadSettings();
+                Assert.Equal(second.AlarmSettingItemList.Count(), first.AlarmSettingItemList.Count());
+                Assert.True(first.GetSettingByAlarmType(AlarmType.TireExceptionAlarm).PlayAudio);
             }
             finally
             {

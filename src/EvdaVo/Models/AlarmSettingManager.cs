@@ -47,13 +47,12 @@ namespace EvdaVo.Models
             }
 
             //检验设置内容正确性
+            _alarmSettingItemList.Clear();
             foreach (AlarmType alarmType in Enum.GetValues(typeof(AlarmType)).Cast<AlarmType>())
             {
                 var item = alarmSettingItemList.FirstOrDefault(s => s.AlarmType == alarmType);
                 if (item != null)
                 {
-                    // Adds to the existing list without clearing it, so each call to LoadSettings
-                    // appends another full set. Lookups then return the first match.
                     _alarmSettingItemList.Add(item);
                 }
                 else
