@@ -119,7 +119,7 @@ namespace EvdaVo.Views
             
             if (!string.IsNullOrEmpty(changes))
             {
-                OperateHistory history = new OperateHistory() { VehicleId = _vehicleBase.VehicleId, Title = "车辆信息修改", Content = _rollback.GetChanges(), OperateTime = DateTime.Now, Operator = Authentication.CurrentUser.FullName, OperateType = OperateType.VehicleBaseInfo };
+                OperateHistory history = new OperateHistory() { VehicleId = _vehicleBase.VehicleId, Title = "车辆信息修改", Content = changes, OperateTime = DateTime.Now, Operator = Authentication.CurrentUser.FullName, OperateType = OperateType.VehicleBaseInfo };
                 Result historyResult = await OperateHistoryStore.Instance.InsertOperatedHistory(history);
                 if (!historyResult.IsSuccessed)
                 {

@@ -140,7 +140,7 @@ namespace EvdaVo.Views
                 {
                     VehicleId = _vehicleOwner.VehicleId,
                     Title = "车主信息修改",
-                    Content = _rollback.GetChanges(),
+                    Content = changesInfo,
                     OperateTime = DateTime.Now,
                     Operator = Authentication.CurrentUser.FullName,
                     OperateType = OperateType.Update
