@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
@@ -52,9 +53,10 @@ namespace Attach
             if (refreshTimer == null)
             {
                 // The interval is in milliseconds: 10000 means 10 seconds. The timer is created on
-                // the first change, even when that change sets CanRefresh to false.
+                // the first change, even when that change sets CanRefresh to false. Its ticks come on
+                // a pool thread, so the grid is touched on its own dispatcher.
                 refreshTimer = new System.Timers.Timer(10000);
-                refreshTimer.Elapsed += (sender, eArgs) =>
+                refreshTimer.Elapsed += (sender, eArgs) => gridView.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     // Ticks do nothing unless the grid has at least one sort or filter descriptor.
                     if ((gridView.SortDescriptors == null || gridView.SortDescriptors.Count == 0) &&
@@ -62,7 +64,10 @@ namespace Attach
                         return;
 
                     gridView.Rebind();
-                };
+                }));
+                // The timer runs only while the grid is loaded, so a closed grid is not kept alive by it.
+                gridView.Unloaded += (sender, eArgs) => refreshTimer.Stop();
+                gridView.Loaded += (sender, eArgs) => { if (GetCanRefresh(gridView)) refreshTimer.Start(); };
 
                 SetRefreshTimer(gridView, refreshTimer);
             }

@@ -27,9 +27,13 @@ namespace Attach
             if (gridView == null)
                 return;
 
-            // Each change of SelectRow adds another handler; none is ever removed.
+            // Each change of SelectRow adds another handler; none is ever removed, so each one does
+            // nothing while SelectRow is false.
             gridView.MouseRightButtonDown += (sender, eAgrs) =>
             {
+                if (!GetSelectRow(gridView))
+                    return;
+
                 // With more than one row selected, the right-click leaves the selection as it is.
                 if (gridView.SelectedItems.Count > 1)
                     return;

@@ -56,10 +56,14 @@ namespace Attach
             if (mapLayer != null && map != null && (bool)sender.GetValue(IsClipProperty))
             {
                 // The map stores a single layer. Another clipped layer on the same map replaces
-                // it.
+                // it. A zoom changes the visible area as a move does; the handlers are taken off
+                // first, so a layer switched on again is hooked once.
                 SetMapLayer(map, mapLayer);
 
+                map.CenterChanged -= MapControl_CenterChanged;
                 map.CenterChanged += MapControl_CenterChanged;
+                map.ZoomChanged -= MapControl_CenterChanged;
+                map.ZoomChanged += MapControl_CenterChanged;
             }
         }
 
@@ -68,7 +72,10 @@ namespace Attach
             await Util.Delay(100);
             var map = sender as RadMap;
             var mapLayer = GetMapLayer(map);
-            
+            // A layer whose IsClip was switched off since is left as it is.
+            if (!GetIsClip(mapLayer))
+                return;
+
             refresh(map, mapLayer);
         }
 

@@ -19,12 +19,15 @@ namespace Attach
         }
 
         /// <summary>
-        /// This only subscribes to Loaded and Unloaded. The property value is already stored by the
-        /// time the change callback calls it. obj must be a FrameworkElement.
+        /// This only subscribes to Loaded and Unloaded, once however often the type changes. The
+        /// property value is already stored by the time the change callback calls it. obj must be a
+        /// FrameworkElement.
         /// </summary>
         public static void SetTransitionType(DependencyObject obj, TransitionType value)
         {
             FrameworkElement ui = obj as FrameworkElement;
+            ui.Loaded -= new RoutedEventHandler(ui_Loaded);
+            ui.Unloaded -= new RoutedEventHandler(ui_Unloaded);
             ui.Loaded += new RoutedEventHandler(ui_Loaded);
             ui.Unloaded += new RoutedEventHandler(ui_Unloaded);            
         }
@@ -55,7 +58,7 @@ namespace Attach
 
         public static void Transition(FrameworkElement ui, TransitionType type, EventHandler completed)
         {
-            Storyboard sb = ui.FindResource(string.Format("{0}Out", GetTransitionType(ui).ToString())) as Storyboard;
+            Storyboard sb = ui.FindResource(string.Format("{0}Out", type.ToString())) as Storyboard;
             
             // Cloning keeps Completed handlers off the shared resource, so they don't pile up
             // across calls.

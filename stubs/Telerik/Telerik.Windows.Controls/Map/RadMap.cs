@@ -60,6 +60,9 @@ namespace Telerik.Windows.Controls
         /// <summary>Raised when Center changes (also while panning).</summary>
         public event EventHandler CenterChanged;
 
+        /// <summary>Raised when ZoomLevel changes.</summary>
+        public event EventHandler ZoomChanged;
+
         /// <summary>Raised whenever what the map shows changes; the layers re-place their items.</summary>
         internal event EventHandler ViewChanged;
 
@@ -212,7 +215,13 @@ namespace Telerik.Windows.Controls
 
         private static void onZoomLevelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((RadMap)d).onViewChanged();
+            var map = (RadMap)d;
+            map.onViewChanged();
+            var handler = map.ZoomChanged;
+            if (handler != null)
+            {
+                handler(map, EventArgs.Empty);
+            }
         }
 
         private static object coerceZoomLevel(DependencyObject d, object value)
