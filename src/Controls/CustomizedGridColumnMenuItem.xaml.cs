@@ -62,8 +62,8 @@ namespace Controls
             {
                 result = c.GetValue(GridViewHelper.CanCustomProperty) as Nullable<bool>;
                 // Unset CanCustom counts as allowed; only an explicit false hides a column from
-                // the menu.
-                if (!result.HasValue || result.Value)
+                // the menu. The menu lists bound columns only.
+                if ((!result.HasValue || result.Value) && c is GridViewBoundColumnBase)
                 {
                     o._columns.Add(c as GridViewBoundColumnBase);
                 }

@@ -89,9 +89,19 @@ namespace Controls
             ExportMetaData metaData = state as ExportMetaData;
             Workbook workbook = createWorkBook(metaData);
             XlsxFormatProvider provider = new XlsxFormatProvider();
-            using (FileStream input = File.Open(metaData.ExportFilePath, FileMode.Create))
+            // A file that is locked or cannot be written is told on the grid; this runs on a pool
+            // thread, where an uncaught exception would end the program.
+            try
             {
-                provider.Export(workbook, input);
+                using (FileStream input = File.Open(metaData.ExportFilePath, FileMode.Create))
+                {
+                    provider.Export(workbook, input);
+                }
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                showMessage("导出数据失败: " + ex.Message);
+                return;
             }
             showMessage("导出数据成功!");
         }

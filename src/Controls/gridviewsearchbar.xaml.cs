@@ -63,9 +63,8 @@ namespace Controls
         {
             if (GridViewDataControl == null)
                 return;
-            // The search filter is added only when the grid has no filters, so an existing filter
-            // of another kind keeps it from being added.
-            if (GridViewDataControl.FilterDescriptors.Count < 1)
+            // The search filter is added once, beside any filter the grid already has.
+            if (!GridViewDataControl.FilterDescriptors.Contains(CustomFilterDescriptor))
                 GridViewDataControl.FilterDescriptors.Add(CustomFilterDescriptor);
             // Setting FilterValue rebuilds the column values and raises the change that refilters
             // the grid.

@@ -24,8 +24,8 @@ namespace Controls.GridSearchBar
             foreach (GridViewColumn column in columns)
             {
                 // Columns with CanSearch unset count as searchable; only explicit false excludes
-                // them.
-                if (column.GetValue(Attach.GridViewHelper.CanSearchProperty) as bool? != false && column.IsVisible)
+                // them. A column bound to no member has nothing to search.
+                if (column.GetValue(Attach.GridViewHelper.CanSearchProperty) as bool? != false && column.IsVisible && column is GridViewBoundColumnBase)
                     compositeFilterDesriptor.FilterDescriptors.Add(this.CreateFilterForColumn(column as GridViewBoundColumnBase));
             }
         }
