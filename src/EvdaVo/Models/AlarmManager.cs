@@ -34,12 +34,15 @@ namespace EvdaVo.Models
             AlarmSettingManager.Instance.LoadSettings();
             try
             {
-                // A failed load leaves the player null, and alarms then arrive silently instead of
-                // failing.
-                _alarmSoundPlayer = new SoundPlayer(@"Misc/alarm.wav");
+                // The file is found beside the program, wherever it was started from, and loaded
+                // here: a failed load leaves the player null, and alarms then arrive silently instead
+                // of failing.
+                _alarmSoundPlayer = new SoundPlayer(AppDomain.CurrentDomain.BaseDirectory + @"Misc/alarm.wav");
+                _alarmSoundPlayer.Load();
             }
             catch
             {
+                _alarmSoundPlayer = null;
                 Logger.Error("加载报警提示音文件失败!");
             }
 

@@ -243,12 +243,12 @@ namespace EvdaVo.ViewModels
             _historyTrackList.ForEach(s =>
                 s.RelativeMileage = Math.Round(s.Report.Mileage - _historyTrackList.First().Report.Mileage, 2));
             // FirstOrDefault and LastOrDefault guard the case where the query returns no reports.
-            // With a single report, First and Last are the same stand, so the second assignment
-            // leaves IsEndStand false.
+            // The first stand is the start (false), the last the end (true). With a single report,
+            // First and Last are the same stand, so the second assignment leaves IsEndStand true.
             if (_historyTrackList.FirstOrDefault() != null)
-            { _historyTrackList.First().IsEndStand = true; }
+            { _historyTrackList.First().IsEndStand = false; }
             if (_historyTrackList.LastOrDefault() != null)
-            { _historyTrackList.Last().IsEndStand = false; }
+            { _historyTrackList.Last().IsEndStand = true; }
             // The split keeps the sorted order in both lists. A stand goes to the parking list
             // only when it was built from a ParkingReport.
             _historyTrackList.ForEach(s => { 

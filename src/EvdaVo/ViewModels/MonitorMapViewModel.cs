@@ -61,9 +61,12 @@ namespace EvdaVo.ViewModels
             }
             else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove)
             {
+                // A vehicle still in the manual list, or the selection with a last report, stays on
+                // the map.
                 foreach (var v in e.OldItems.Cast<Vehicle>())
                 {
-                    _vehicleListOnMap.Remove(v);
+                    if (!_vehicleListManual.Contains(v) && (v != _selectedVehicle || null == v.LastReport))
+                        _vehicleListOnMap.Remove(v);
                 }
             }
         }

@@ -33,6 +33,8 @@ namespace EvdaVo.Views
             // Cancel comes first so the previous object is rolled back and left in view mode
             // before the new one replaces it.
             Cancel_Click(null, null);
+            // The snapshot of the previous object is dropped, so no later cancel or unload rolls it back again.
+            _rollback = null;
             _serviceInfo = DataContext as ServiceInfo;
 
             // With no ServiceInfo there is nothing to edit, so the edit button stays disabled.

@@ -32,6 +32,8 @@ namespace EvdaVo.Views
             // Rolls back the old VehicleBase and leaves edit mode before switching, so pending
             // edits never carry over to the new object.
             Cancel_Click(null, null);
+            // The snapshot of the previous object is dropped, so no later cancel or unload rolls it back again.
+            _rollback = null;
             _vehicleBase = DataContext as VehicleBase;
 
             // The edit button is disabled when the DataContext is not a VehicleBase.

@@ -98,6 +98,8 @@ namespace EvdaVo.Views
             // Roll back before switching owners: the snapshot still refers to the previous owner,
             // so unsaved edits on it are discarded.
             Cancel_Click(null, null);
+            // The snapshot of the previous object is dropped, so no later cancel or unload rolls it back again.
+            _rollback = null;
             _vehicleOwner = this.DataContext as VehicleOwner;
             edit.IsEnabled = _vehicleOwner!= null ;
         }
