@@ -224,14 +224,15 @@ namespace EvdaVo.Models
                 _dic[onlineStatus.VehicleId].IsOnline = onlineStatus.IsOnline;
         }
 
-        public void Handle(VehiclesChangedMessage changedMessage)
+        public async void Handle(VehiclesChangedMessage changedMessage)
         {
             switch (changedMessage.ChangeType)
             {
                 case ChangeType.Add:
-                    // Not awaited: returns before the new vehicles are loaded, and a failed base
-                    // load is silently dropped.
-                    initVehiclesAsync(changedMessage.VehicleIdList);
+                    // A failed base load is logged, as the later loads log theirs.
+                    Result result = await initVehiclesAsync(changedMessage.VehicleIdList);
+                    if (!result.IsSuccessed)
+                        AlreTraCommon.Logger.Error(result.ErrorMessage);
                     break;
                 case ChangeType.Delete:
                     foreach (int vehicleId in changedMessage.VehicleIdList)
