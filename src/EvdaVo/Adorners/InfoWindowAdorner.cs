@@ -64,6 +64,14 @@ namespace EvdaVo.Adorners
             get { return _visCollection.Count; }
         }
 
+        protected override Size MeasureOverride(Size constraint)
+        {
+            var size = base.MeasureOverride(constraint);
+            // The base measures the panel within the adorned element; it keeps its own size.
+            _adorner.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            return size;
+        }
+
         /// <summary>
         /// 设置附加呈现控件的位置
         /// </summary>
@@ -74,8 +82,8 @@ namespace EvdaVo.Adorners
             // 120x60 give a top-left of (140,-130).
             _adorner.Arrange(
                 new Rect(
-                new Point(_vehicle.InfoWindowCenter.X - _adorner.ActualWidth/2, _vehicle.InfoWindowCenter.Y-_adorner.RenderSize.Height/2), 
-                _adorner.RenderSize));
+                new Point(_vehicle.InfoWindowCenter.X - _adorner.DesiredSize.Width/2, _vehicle.InfoWindowCenter.Y-_adorner.DesiredSize.Height/2), 
+                _adorner.DesiredSize));
             return size;
         }
 

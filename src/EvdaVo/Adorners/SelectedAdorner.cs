@@ -30,6 +30,13 @@ namespace EvdaVo.Adorners
         {
             get { return 1; }
         }
+        protected override Size MeasureOverride(Size constraint)
+        {
+            var size = base.MeasureOverride(constraint);
+            // The base measures the marker within the adorned element; it keeps its own size.
+            _adorner.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            return size;
+        }
         /// <summary>
         /// 设置附加呈现控件的位置
         /// </summary>
@@ -38,7 +45,7 @@ namespace EvdaVo.Adorners
             var size = base.ArrangeOverride(finalSize);
             // The marker is centred on the adorned element's origin. For example, a 40x40 marker
             // gets a top-left of (-20,-20).
-            _adorner.Arrange(new Rect(new Point(0 - _adorner.RenderSize.Width / 2, 0 - _adorner.RenderSize.Height / 2), _adorner.RenderSize));
+            _adorner.Arrange(new Rect(new Point(0 - _adorner.DesiredSize.Width / 2, 0 - _adorner.DesiredSize.Height / 2), _adorner.DesiredSize));
             return size;
         }
 
