@@ -29,7 +29,7 @@ namespace Attach
 
             // Each change of SelectRow adds another handler; none is ever removed, so each one does
             // nothing while SelectRow is false.
-            gridView.MouseRightButtonDown += (sender, eAgrs) =>
+            gridView.MouseRightButtonDown += (sender, eArgs) =>
             {
                 if (!GetSelectRow(gridView))
                     return;
@@ -42,7 +42,7 @@ namespace Attach
                 // swallowed and the selection stays unchanged.
                 try
                 {
-                    gridView.SelectedItem = (eAgrs.OriginalSource as FrameworkElement).DataContext;
+                    gridView.SelectedItem = (eArgs.OriginalSource as FrameworkElement).DataContext;
                 }catch { }
             };
         }

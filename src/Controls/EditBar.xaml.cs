@@ -81,7 +81,7 @@ namespace Controls
         private void Edit_Click(object sender, RoutedEventArgs e)
         {
             Editable = true;
-            creatRollBack();
+            createRollback();
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Controls
             {
                 Console.WriteLine(AlreTraUtils.ExtensionFunction.GetDisplayName(CommandParameter) + _rollback.GetChanges());
             }
-            creatRollBack();
+            createRollback();
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Controls
         /// With a null CommandParameter no snapshot is made and any previous _rollback stays in
         /// place.
         /// </summary>
-        private void creatRollBack()
+        private void createRollback()
         {
             if (CommandParameter != null)
             {

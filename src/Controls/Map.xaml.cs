@@ -176,20 +176,20 @@ namespace Controls
         /// then 1200. With replaceLast the last point and stand are removed first, so the total is
         /// measured from the previous fixed point.
         /// </summary>
-        private void AddRangLocation(Telerik.Windows.Controls.Map.Location locaiton, bool replaceLast = false)
+        private void AddRangLocation(Telerik.Windows.Controls.Map.Location location, bool replaceLast = false)
         {
             if (replaceLast)
             {
                 this.RangPoints.RemoveAt(this.RangPoints.Count - 1);
                 _stands.RemoveAt(_stands.Count - 1);
             }
-            this.RangPoints.Add(locaiton);
+            this.RangPoints.Add(location);
 
-            var stand = new RangStand() { Location = locaiton };
+            var stand = new RangStand() { Location = location };
             var originalStand = this._stands.LastOrDefault();
             if (originalStand != null)
             {
-                var distance = CoordinateHelper.GetDistance(originalStand.Location, locaiton);
+                var distance = CoordinateHelper.GetDistance(originalStand.Location, location);
                 // The first stand has no Distance, so it is counted as 0 when the next leg is
                 // added.
                 stand.Distance = distance + (originalStand.Distance.HasValue ? originalStand.Distance.Value : 0);

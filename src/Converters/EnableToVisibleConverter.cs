@@ -11,10 +11,10 @@ namespace Converters
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            bool enableFalg = false;
+            bool enableFlag = false;
             // Any value whose string form parses as a boolean is accepted, so both true and "True"
             // show the element; null, non-boolean values and false all collapse it.
-            return value != null && bool.TryParse(value.ToString(), out enableFalg) ? enableFalg ? Visibility.Visible : Visibility.Collapsed : Visibility.Collapsed;
+            return value != null && bool.TryParse(value.ToString(), out enableFlag) ? enableFlag ? Visibility.Visible : Visibility.Collapsed : Visibility.Collapsed;
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {

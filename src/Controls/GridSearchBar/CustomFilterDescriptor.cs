@@ -13,20 +13,20 @@ namespace Controls.GridSearchBar
     /// </summary>
     public class CustomFilterDescriptor : FilterDescriptorBase
     {
-        private readonly CompositeFilterDescriptor compositeFilterDesriptor;
+        private readonly CompositeFilterDescriptor compositeFilterDescriptor;
         private string filterValue;
 
         public CustomFilterDescriptor(IEnumerable<GridViewColumn> columns)
             : base()
         {
-            compositeFilterDesriptor = new CompositeFilterDescriptor();
-            compositeFilterDesriptor.LogicalOperator = FilterCompositionLogicalOperator.Or;
+            compositeFilterDescriptor = new CompositeFilterDescriptor();
+            compositeFilterDescriptor.LogicalOperator = FilterCompositionLogicalOperator.Or;
             foreach (GridViewColumn column in columns)
             {
                 // Columns with CanSearch unset count as searchable; only explicit false excludes
                 // them. A column bound to no member has nothing to search.
                 if (column.GetValue(Attach.GridViewHelper.CanSearchProperty) as bool? != false && column.IsVisible && column is GridViewBoundColumnBase)
-                    compositeFilterDesriptor.FilterDescriptors.Add(this.CreateFilterForColumn(column as GridViewBoundColumnBase));
+                    compositeFilterDescriptor.FilterDescriptors.Add(this.CreateFilterForColumn(column as GridViewBoundColumnBase));
             }
         }
 
@@ -59,7 +59,7 @@ namespace Controls.GridSearchBar
             }
             try
             {
-                return this.compositeFilterDesriptor.CreateFilterExpression(parameterExpression);
+                return this.compositeFilterDescriptor.CreateFilterExpression(parameterExpression);
             }
             catch
             { }
@@ -93,7 +93,7 @@ namespace Controls.GridSearchBar
         /// </summary>
         private void UpdateCompositeFilterValues()
         {
-            foreach (FilterDescriptor current in this.compositeFilterDesriptor.FilterDescriptors)
+            foreach (FilterDescriptor current in this.compositeFilterDescriptor.FilterDescriptors)
             {
                 if (current.Member != null)
                 {

@@ -20,7 +20,7 @@ namespace EvdaVo.Adorners
         private Point _lineEndPoint;
         private Vehicle _vehicle;
 
-        public InfoWindowAdorner(Control adorneredElement, Control adorner) : base(adorneredElement)
+        public InfoWindowAdorner(Control adornedElement, Control adorner) : base(adornedElement)
         {
             _visCollection = new VisualCollection(this);
             _adorner = adorner;

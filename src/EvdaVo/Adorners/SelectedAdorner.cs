@@ -13,7 +13,7 @@ namespace EvdaVo.Adorners
         private UIElement _adorner;
         private VisualCollection _visCollection;
 
-        public SelectedAdorner(UIElement adorneredElement, UIElement adorner) : base(adorneredElement)
+        public SelectedAdorner(UIElement adornedElement, UIElement adorner) : base(adornedElement)
         {
             _visCollection = new VisualCollection(this);
             _adorner = adorner;

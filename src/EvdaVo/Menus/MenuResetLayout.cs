@@ -51,9 +51,9 @@ namespace EvdaVo.Menus
     /// Separator placed right after the reset entry in the View menu.
     /// </summary>
     [MenuPart(Contract = "Vehicle", BaseMenu = "MENU_VIEW", PreviousMenu = "MENU_RESET_LAYOUT")]
-    public class MenuViewSperator : MenuPart
+    public class MenuViewSeparator : MenuPart
     {
-        public MenuViewSperator()
+        public MenuViewSeparator()
         {
             IsSeparator = true;
         }

@@ -139,8 +139,8 @@ namespace EvdaVo.Models
         {
             // Skips ids already present, so repeated loads or a duplicate add never create two
             // subgroups with one id.
-            var isExit = _vehicleGroupList.First().SubGroupList.FirstOrDefault(g => g.GroupId == group.GroupId);
-            if( isExit != null)    return;
+            var existingGroup = _vehicleGroupList.First().SubGroupList.FirstOrDefault(g => g.GroupId == group.GroupId);
+            if( existingGroup != null)    return;
 
             var vehicleGroup = new VehicleGroup(true) { GroupId = group.GroupId, GroupName = group.GroupName };
             // Each id is resolved through the vehicle manager; an unknown id adds whatever

@@ -74,7 +74,7 @@ namespace EvdaVo.Models
         private async void initOtherDelay(IEnumerable<int> vehicleIdList = null)
         {
             await AlreTraUtils.Util.Delay(800);
-            initLastLoactionReportAndOnlineStatus(vehicleIdList);
+            initLastLocationReportAndOnlineStatus(vehicleIdList);
             initVehicleOwner(vehicleIdList);
             initService(vehicleIdList);
         }
@@ -136,7 +136,7 @@ namespace EvdaVo.Models
             }
         }
 
-        private async void initLastLoactionReportAndOnlineStatus(IEnumerable<int> vehicleIdList)
+        private async void initLastLocationReportAndOnlineStatus(IEnumerable<int> vehicleIdList)
         {
             Result<Tuple<IEnumerable<LocationReport>, IEnumerable<OnlineStatus>>> result = await LocationReportStore.Instance.GetVehicleLastLocation(vehicleIdList);
             if (!result.IsSuccessed)

@@ -354,10 +354,10 @@ namespace EvdaVo.ViewModels
                                         new XAttribute("RemenberPassword", user.RemenberPassword)));
             }
 
-            string settingFolerPath = Path.GetDirectoryName(_userDataFilePath);
-            if (!Directory.Exists(settingFolerPath))
+            string settingFolderPath = Path.GetDirectoryName(_userDataFilePath);
+            if (!Directory.Exists(settingFolderPath))
             {
-                Directory.CreateDirectory(settingFolerPath);
+                Directory.CreateDirectory(settingFolderPath);
             }
 
             rootXEle.Save(_userDataFilePath);

@@ -104,7 +104,7 @@ namespace EvdaVo.Views
             Editable = true;
             // The snapshot is taken after entering edit mode, so it holds the values from before
             // any change and cancel can restore them.
-            creatRollBack();
+            createRollback();
         }
 
         private async void OK_Click(object sender, RoutedEventArgs e)
@@ -137,7 +137,7 @@ namespace EvdaVo.Views
             Editable = false;
             // A new snapshot of the saved values makes a later cancel or unload restore to them,
             // not to the values before the edit.
-            creatRollBack();
+            createRollback();
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
@@ -153,7 +153,7 @@ namespace EvdaVo.Views
         /// <summary>
         /// Does nothing when no ServiceInfo is bound, so the previous snapshot, or null, is kept.
         /// </summary>
-        private void creatRollBack()
+        private void createRollback()
         {
             if (_serviceInfo != null)
             {

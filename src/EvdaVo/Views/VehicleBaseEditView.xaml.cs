@@ -103,7 +103,7 @@ namespace EvdaVo.Views
             Editable = true;
             // The snapshot follows the switch to edit mode and records the values before editing,
             // which cancel puts back.
-            creatRollBack();
+            createRollback();
         }
 
         private async void OK_Click(object sender, RoutedEventArgs e)
@@ -131,7 +131,7 @@ namespace EvdaVo.Views
 
             Editable = false;
             // Re-snapshotting after a save makes the saved values the new rollback point.
-            creatRollBack();
+            createRollback();
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
@@ -147,7 +147,7 @@ namespace EvdaVo.Views
         /// <summary>
         /// Without a bound VehicleBase no snapshot is made and the existing one stays.
         /// </summary>
-        private void creatRollBack()
+        private void createRollback()
         {
             if (_vehicleBase != null)
             {

@@ -118,7 +118,7 @@ namespace EvdaVo.Views
            Editable = true;
 
            // The snapshot is taken on entering edit mode, and Cancel restores to this point.
-           creatRollBack();
+           createRollback();
         }
 
         private async void OK_Click(object sender, RoutedEventArgs e)
@@ -158,7 +158,7 @@ namespace EvdaVo.Views
 
             Editable = false;
             // A new snapshot from the saved values keeps a later Cancel from reverting them.
-            creatRollBack();
+            createRollback();
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
@@ -175,7 +175,7 @@ namespace EvdaVo.Views
         /// <summary>
         /// 创建一个回滚内容
         /// </summary>
-        private void creatRollBack()
+        private void createRollback()
         {
             // With no owner, the previous snapshot is kept.
             if (_vehicleOwner != null)
