@@ -29,14 +29,13 @@ namespace Controls
         }
 
         /// <summary>
-        /// The registered name is "DataWidth" while the field is TextBoxLengthProperty; XAML
-        /// bindings and styles must use "DataWidth". Default width is 170.
+        /// The width of the text box; 170 by default.
         /// </summary>
-        public static readonly DependencyProperty TextBoxLengthProperty = DependencyProperty.Register("DataWidth", typeof(int), typeof(DataField), new PropertyMetadata(170));
+        public static readonly DependencyProperty DataWidthProperty = DependencyProperty.Register("DataWidth", typeof(int), typeof(DataField), new PropertyMetadata(170));
         public int DataWidth
         {
-            get { return (int)GetValue(TextBoxLengthProperty); }
-            set { SetValue(TextBoxLengthProperty, value); }
+            get { return (int)GetValue(DataWidthProperty); }
+            set { SetValue(DataWidthProperty, value); }
         }
 
         public static readonly DependencyProperty UnitStringProperty = DependencyProperty.Register("UnitString", typeof(string), typeof(DataField), new PropertyMetadata(string.Empty));

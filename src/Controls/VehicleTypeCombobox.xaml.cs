@@ -22,13 +22,13 @@ namespace Controls
 		/// <summary>
 		/// The registered name "SelectedTypeId" matches the CLR property that bindings go through.
 		/// </summary>
-		public static readonly DependencyProperty SelectedVehicleTypeProperty =
+		public static readonly DependencyProperty SelectedTypeIdProperty =
 		DependencyProperty.Register("SelectedTypeId", typeof(int), typeof(VehicleTypeCombobox), new PropertyMetadata(0, onPropertyChanged));
 
 		public int SelectedTypeId
 		{
-			get { return (int)GetValue(SelectedVehicleTypeProperty); }
-			set { SetValue(SelectedVehicleTypeProperty, value); }
+			get { return (int)GetValue(SelectedTypeIdProperty); }
+			set { SetValue(SelectedTypeIdProperty, value); }
 		}
 		/// <summary>
 		/// Pushes the type's brand, series and model into the three lists; setting the brand starts
