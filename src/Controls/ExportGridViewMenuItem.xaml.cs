@@ -50,11 +50,11 @@ namespace Controls
                 return;
 
             _gridViewMasked = gridView.ParentOfType<GridViewMasked>();
-            SaveFileDialog win = new SaveFileDialog();
-            win.Filter = " Excel 2007及以上版本 (*.xlsx)|*.xlsx";
-            win.AddExtension = true;
-            win.RestoreDirectory = true;
-            var result = win.ShowDialog();
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.Filter = " Excel 2007及以上版本 (*.xlsx)|*.xlsx";
+            dialog.AddExtension = true;
+            dialog.RestoreDirectory = true;
+            var result = dialog.ShowDialog();
             if (result.HasValue && result.Value)
             {
                 showMessage("正在准备导出数据, 可能会卡顿，请耐心等候……");
@@ -75,7 +75,7 @@ namespace Controls
                 }
                 
 
-                metaData.ExportFilePath = win.FileName;
+                metaData.ExportFilePath = dialog.FileName;
                 showMessage("正在导出数据，请耐心等候……");
                 await AlreTraUtils.Util.Delay(100);
                 // Workbook building and file writing run on a pool thread; metaData already holds

@@ -29,14 +29,12 @@ namespace Controls
 				return result;
 			}
 			
-			var items1 = items.OfType<Vehicle>();
-
-			foreach (Vehicle item in items1)
+			foreach (Vehicle item in items.OfType<Vehicle>())
 			{
 				
 				if (!escapedItems.Contains(item))
 				{
-					if (confirm(item, searchText))
+					if (isMatch(item, searchText))
 						result.Add(item);
 				}
 			}
@@ -49,7 +47,7 @@ namespace Controls
 		/// A vehicle without VehicleBase never matches; without an owner, only plate and VIN are
 		/// checked.
 		/// </summary>
-		bool confirm(Vehicle item, string searchText)
+		bool isMatch(Vehicle item, string searchText)
 		{
 			if (item.VehicleBase == null)
 			{

@@ -35,9 +35,9 @@ namespace EvdaVo
 
             // The setting must read "host:port"; only the first two parts are used, and int.Parse
             // throws on a missing or non-numeric port, which stops startup.
-            string[] VehicleServerAddressSplits = ConfigurationManager.AppSettings["vehicleServerAddress"].Split(':');
-            string vehicleServerIP = VehicleServerAddressSplits[0];
-            int vehicleServerPort = int.Parse(VehicleServerAddressSplits[1]);
+            string[] vehicleServerAddressParts = ConfigurationManager.AppSettings["vehicleServerAddress"].Split(':');
+            string vehicleServerIP = vehicleServerAddressParts[0];
+            int vehicleServerPort = int.Parse(vehicleServerAddressParts[1]);
             // The contract name "VehicleServer" must match the key that LoginViewModel passes to
             // IoC.Get<Server>.
             batch.AddExportedValue<Server>("VehicleServer", new Server(vehicleServerIP, vehicleServerPort, new VehicleSerializationMap()));

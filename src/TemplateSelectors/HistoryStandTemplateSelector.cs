@@ -16,9 +16,9 @@ namespace TemplateSelectors
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
             base.SelectTemplate(item, container);
-            var temp = (item as TrackStand);
+            var stand = item as TrackStand;
 
-            if (temp.ParkingReport != null)
+            if (stand.ParkingReport != null)
             {
                 return this.ParkingTemplate;
             }

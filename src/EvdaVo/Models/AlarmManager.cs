@@ -63,11 +63,11 @@ namespace EvdaVo.Models
         {
             // Types with no setting or with monitoring off are ignored completely: no sound, no
             // mark, no count.
-            var ss = AlarmSettingManager.Instance.GetSettingByAlarmType(alarm.AlarmType);
-            if (ss == null || !ss.IsMonitored)
+            var setting = AlarmSettingManager.Instance.GetSettingByAlarmType(alarm.AlarmType);
+            if (setting == null || !setting.IsMonitored)
                 return;
 
-            if (ss.PlayAudio)//声音提示
+            if (setting.PlayAudio)//声音提示
             {
                 // The sound plays even when the vehicle is not known locally, because this check
                 // comes before the vehicle lookup.

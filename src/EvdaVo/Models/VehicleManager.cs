@@ -36,7 +36,7 @@ namespace EvdaVo.Models
 
         public static readonly VehicleManager Instance = new VehicleManager();
 
-        private Dictionary<int, Vehicle> _dic = new Dictionary<int, Vehicle>();
+        private Dictionary<int, Vehicle> _vehicleDic = new Dictionary<int, Vehicle>();
         private ObservableCollection<Vehicle> _vehicleList = new ObservableCollection<Vehicle>();
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace EvdaVo.Models
         /// </summary>
         public async Task<Result> InitDataAsync()
         {
-            _dic.Clear();
+            _vehicleDic.Clear();
             _vehicleList.Clear();
             return await initVehiclesAsync();            
         }   
@@ -90,9 +90,9 @@ namespace EvdaVo.Models
             {
 				// Skips ids already held, so an Add message for a known vehicle keeps the existing
 				// object and its bindings.
-				if (!_dic.ContainsKey(vb.VehicleId)) {
+				if (!_vehicleDic.ContainsKey(vb.VehicleId)) {
 					Vehicle vehicle = new Vehicle() { VehicleBase = vb };
-					_dic.Add(vb.VehicleId, vehicle);
+					_vehicleDic.Add(vb.VehicleId, vehicle);
 					_vehicleList.Add(vehicle);
 				}
             }
@@ -171,12 +171,12 @@ namespace EvdaVo.Models
 
         public Vehicle GetVehicleById(int vehicleId)
         {
-            if (!_dic.ContainsKey(vehicleId))
+            if (!_vehicleDic.ContainsKey(vehicleId))
             {
                 return null;
             }
 
-            return _dic[vehicleId];
+            return _vehicleDic[vehicleId];
         }
 
         #region IHandle<VehicleDatas> Members
@@ -220,8 +220,8 @@ namespace EvdaVo.Models
 
         public void Handle(OnlineStatus onlineStatus)
         {
-            if (_dic.ContainsKey(onlineStatus.VehicleId))
-                _dic[onlineStatus.VehicleId].IsOnline = onlineStatus.IsOnline;
+            if (_vehicleDic.ContainsKey(onlineStatus.VehicleId))
+                _vehicleDic[onlineStatus.VehicleId].IsOnline = onlineStatus.IsOnline;
         }
 
         public async void Handle(VehiclesChangedMessage changedMessage)
@@ -243,7 +243,7 @@ namespace EvdaVo.Models
                             // Removed from both collections together so lookups and the bound list
                             // stay in step.
                             _vehicleList.Remove(v);
-                            _dic.Remove(vehicleId);
+                            _vehicleDic.Remove(vehicleId);
                         }
                     }
                     break;

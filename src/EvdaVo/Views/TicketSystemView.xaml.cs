@@ -13,7 +13,7 @@ namespace EvdaVo.Views
 {
     public partial class TicketSystemView : UserControl
     {
-        private WebBrowserOverlay _wbo;
+        private WebBrowserOverlay _webBrowserOverlay;
 
         public TicketSystemView()
         {
@@ -37,9 +37,9 @@ namespace EvdaVo.Views
         /// </summary>
         private void TicketSystemView_Unloaded(object sender, RoutedEventArgs e)
         {
-            if (null != _wbo)
+            if (null != _webBrowserOverlay)
             {
-                _wbo.Visibility = Visibility.Collapsed;
+                _webBrowserOverlay.Visibility = Visibility.Collapsed;
             }
         }
 
@@ -48,14 +48,14 @@ namespace EvdaVo.Views
         private void TicketSystemView_Loaded(object sender, RoutedEventArgs e)
         {
             // The overlay is created once, on the first handled Loaded event.
-            if (null == _wbo)
+            if (null == _webBrowserOverlay)
             {
-                _wbo = new WebBrowserOverlay(_webBrowserPlacementTarget);
+                _webBrowserOverlay = new WebBrowserOverlay(_webBrowserPlacementTarget);
                 System.Windows.Application.Current.MainWindow = System.Windows.Application.Current.Windows[1]; //设置主窗口为主界面
             }
             else
             {
-                _wbo.Visibility = Visibility.Visible;
+                _webBrowserOverlay.Visibility = Visibility.Visible;
             }
         }
 
