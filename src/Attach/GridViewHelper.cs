@@ -158,9 +158,7 @@ namespace Attach
             }
 
             var settingString = File.ReadAllText(path);
-            var columnSettings = JsonHelper.Deserialize<ColumnSetting[]>(settingString);
-
-            return columnSettings;
+            return JsonHelper.Deserialize<ColumnSetting[]>(settingString);
         }
     }
 

@@ -113,7 +113,7 @@ namespace Controls
         /// <returns></returns>
         private ExportMetaData prepareMetaDataByWholeInfo(RadGridView gridView)
         {
-            List<GridViewColumn> columns = gridView.Columns.Cast<GridViewColumn>().Where(c => canExport(c)).OrderBy(c => c.DisplayIndex).ToList();
+            List<GridViewColumn> columns = gridView.Columns.Where(c => canExport(c)).OrderBy(c => c.DisplayIndex).ToList();
             // One extra row for the header. Example: 50 items give 51 rows, row 0 headers and rows
             // 1 to 50 item values.
             int rowCount = gridView.Items.Count + 1;
@@ -206,7 +206,7 @@ namespace Controls
             {
                 ColumnSelection columnSelection = ws.Columns[i];
                 columnSelection.AutoFitWidth();
-                double width = (columnSelection.GetWidth().Value as ColumnWidth).Value;
+                double width = columnSelection.GetWidth().Value.Value;
                 // Adds 20 to the auto-fitted width as padding.
                 columnSelection.SetWidth(new ColumnWidth(width + 20, true));
                 // Columns cover the last 90 to 99 percent.

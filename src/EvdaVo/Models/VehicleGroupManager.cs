@@ -101,9 +101,7 @@ namespace EvdaVo.Models
         /// </summary>
         public async Task<Result> UpdateVehicleGroup(int groupId, string groupName)
         {
-            var result = await GroupStore.Instance.UpdateGroup(groupId, groupName);
-
-            return result;
+            return await GroupStore.Instance.UpdateGroup(groupId, groupName);
         }
 
         /// <summary>
@@ -115,9 +113,7 @@ namespace EvdaVo.Models
         public async Task<Result> AddVehicleToGroup(int groupId, IEnumerable<int> vehicleIdList)
         {
             // Only the service is updated; the local VehicleList of the group is not changed here.
-            var result = await GroupStore.Instance.AddVehiclesToGroup(groupId, vehicleIdList);
-
-            return result;
+            return await GroupStore.Instance.AddVehiclesToGroup(groupId, vehicleIdList);
         }
 
         /// <summary>
@@ -128,9 +124,7 @@ namespace EvdaVo.Models
         /// <returns></returns>
         public async Task<Result> RemoveVehicleFromGroup(int groupId, IEnumerable<int> vehicleIdList)
         {
-            var result = await GroupStore.Instance.RemoveVehiclesFromGroup(groupId, vehicleIdList);
-
-            return result;
+            return await GroupStore.Instance.RemoveVehiclesFromGroup(groupId, vehicleIdList);
         }
         #endregion
 

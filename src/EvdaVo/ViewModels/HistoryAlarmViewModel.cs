@@ -250,11 +250,8 @@ namespace EvdaVo.ViewModels
             }
 
             //加载结果
-            var temp = result.Value;
             // Results are shown newest first by report time.
-            var list = temp.OrderByDescending(a => a.LocationReport.ReportTime).ToList();
-
-            AlarmList = list;
+            AlarmList = result.Value.OrderByDescending(a => a.LocationReport.ReportTime).ToList();
         }
 
         /// <summary>
