@@ -179,7 +179,7 @@ namespace EvdaVo.Models
             return _vehicleDic[vehicleId];
         }
 
-        #region IHandle<VehicleDatas> Members
+        #region IHandle Members
 
         public void Handle(UpdateMessage<ServiceInfo> message)
         {
