@@ -79,7 +79,7 @@ namespace Controls.GridSearchBar
         /// </summary>
         private static FilterOperator GetFilterOperatorForType(Type dataType)
         {
-            if (!(dataType == typeof(string)))
+            if (dataType != typeof(string))
             {
                 return FilterOperator.IsEqualTo;
             }
